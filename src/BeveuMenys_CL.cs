@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data.SqlClient;
 using System.IO;
-using Obviro.Cylenex.EU;
 using System.Drawing.Imaging;
 using System.IO.Compression;
 using Excel =Microsoft.Office.Interop.Excel;

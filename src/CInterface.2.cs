@@ -17,12 +17,12 @@ using ICSharpCode.SharpZipLib.Zip;
 		public CInterface()
 		{
 		}
-        public string m_sConnString = "Server=192.168.110.201;UID=<db-user>;PWD=<db-password>;database=BeveuMenys;MultipleActiveResultSets=True";
+        public string m_sConnString = Environment.GetEnvironmentVariable("BEVEUMENYS_DB") ?? "Server=192.168.110.201;UID=<db-user>;PWD=<db-password>;database=BeveuMenys;MultipleActiveResultSets=True";
         public string msg_ErrorConection="No és possible conectar amb la base de dades. Si us plau, intenta-ho més tard.";
         public string msg_ErrorStandard = "Error en el sistema.....";
         public string m_sPathbeveumenys_Temp = "_Adm\\Temp\\";
 
-        public string m_sbeveumenys_Smtp = "mail.program.example";
+        public string m_sbeveumenys_Smtp = Environment.GetEnvironmentVariable("BEVEUMENYS_SMTP") ?? "mail.program.example";
         public string m_sbeveumenys_Mail = "info@program.example";
         public string m_sbeveumenys_Usr = "info@program.example";
         public string m_sbeveumenys_Pw = "<smtp-password>";

@@ -33,7 +33,7 @@ namespace BeveuMenys_CL
                   
                     sqlUpdate = " NombreTema='" + m_sNombreTema.ToString().Replace("'", "´") + "'";
                     if (m_nPadre != -1) sqlUpdate = sqlUpdate + ", Padre="+m_nPadre;
-                    if (m_sEstilo != "") sqlUpdate = sqlUpdate + ", Color=@Color";
+                    if (m_sEstilo != "") sqlUpdate = sqlUpdate + ", Estilo=@Estilo";
 
                     if (m_bActividad) sqlUpdate = sqlUpdate + ", Actividad=1"; else sqlUpdate = sqlUpdate + ", Actividad=0";
                     if (m_bEnlace) sqlUpdate = sqlUpdate + ", Enlace=1"; else sqlUpdate = sqlUpdate + ", Enlace=0";
@@ -44,7 +44,7 @@ namespace BeveuMenys_CL
 
                     string sql = "Update Tema set " + sqlUpdate + " Where PK_Tema=" + m_nPK_Tema.ToString();
                     SqlCommand oCmd = new SqlCommand(sql, iface.m_sqlConn);
-                    if (m_sEstilo != "") oCmd.Parameters.AddWithValue("@Color", m_sEstilo);
+                    if (m_sEstilo != "") oCmd.Parameters.AddWithValue("@Estilo", m_sEstilo);
                     int resul = oCmd.ExecuteNonQuery();
                     iface.DisConnect();
 

@@ -103,6 +103,47 @@ public partial class CInterface
         }
     }
 
+    public ArrayList getAll_Relaciones(int nElementoOrigen, string sOrigen, string sDestino)
+    {
+        try
+        {
+            if (Connect())
+            {
+                string sQuery = "Select * From Relacion where  (ElementoA = " + nElementoOrigen + ") AND (tipoElementoA = @origen) AND (tipoElementoB = @destino) OR" +
+                         " (tipoElementoA = @destino) AND (ElementoB = " + nElementoOrigen + ") AND (tipoElementoB = @origen)";
+
+                SqlCommand myCommand = new SqlCommand(sQuery, this.m_sqlConn);
+                myCommand.Parameters.AddWithValue("@origen", sOrigen ?? "");
+                myCommand.Parameters.AddWithValue("@destino", sDestino ?? "");
+                SqlDataReader myReader = myCommand.ExecuteReader();
+
+                ArrayList CElementosList = new ArrayList();
+                while (myReader.Read())
+                {
+                    CRelacion oElement = new CRelacion();
+                    oElement.m_nPK_Relacion = myReader.GetInt32(myReader.GetOrdinal("PK_Relacion"));
+                    oElement.m_nElementoA = myReader.GetInt32(myReader.GetOrdinal("ElementoA"));
+                    oElement.m_nElementoB = myReader.GetInt32(myReader.GetOrdinal("ElementoB"));
+                    oElement.m_stipoElementoA = myReader.GetString(myReader.GetOrdinal("tipoElementoA"));
+                    if (!myReader.IsDBNull(myReader.GetOrdinal("tipoElementoB"))) oElement.m_stipoElementoB = myReader.GetString(myReader.GetOrdinal("tipoElementoB"));
+                    CElementosList.Add(oElement);
+                }
+
+                myReader.Close();
+                DisConnect();
+
+                if (CElementosList.Count > 0)
+                    return CElementosList;
+            }
+            return null;
+        }
+        catch (Exception ex)
+        {
+            DisConnect();
+            return null;
+        }
+    }
+
     public int getCountCasRef()
     {
         try

@@ -492,6 +492,30 @@ public partial class CInterface
             DisConnect();
         }
     }
+    public string getProviderName(int nProveidorId)
+    {
+        try
+        {
+            if (Connect())
+            {
+                string sql = "SELECT Nom_Proveidor FROM Proveidors WHERE PK_Proveidor=" + nProveidorId.ToString();
+                SqlCommand myCommand = new SqlCommand(sql, m_sqlConn);
+                SqlDataReader myReader = myCommand.ExecuteReader();
+                string sNombre = "";
+                if (myReader.Read() && !myReader.IsDBNull(myReader.GetOrdinal("Nom_Proveidor")))
+                    sNombre = myReader.GetString(myReader.GetOrdinal("Nom_Proveidor"));
+                myReader.Close();
+                DisConnect();
+                return sNombre;
+            }
+            return "";
+        }
+        catch (Exception ex)
+        {
+            DisConnect();
+            return "";
+        }
+    }
     //****************************************************************
     //								CAS 
     //****************************************************************		

@@ -4,14 +4,8 @@ using System.Data.SqlClient;
 using System.Security.Cryptography;
 using System.IO;
 using System.Web;
-using MinoLor.BeveuMenys.DataLayer;
-using MinoLor.BeveuMenys.BusinessEntities;
-using MinoLor.BeveuMenys.BusinessLogicLayer;
-using MinoLor.BeveuMenys.BusinessProxy;
-using MinoLor.BeveuMenys.ExportFile;
-using BeveuMenys_BL;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using Excel = Microsoft.Office.Interop.Excel;
 
 public partial class CInterface

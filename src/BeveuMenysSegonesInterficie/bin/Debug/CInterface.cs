@@ -530,6 +530,95 @@ public partial class CInterface
         return objProfesional;
     }
 
+    public CProfesional get_Profesional(int nProfesionalId, string sUsuario, string sPw)
+    {
+        try
+        {
+            if (!this.Connect())
+                return (CProfesional)null;
+            string cmdText = "Select * From Profesional Where 1=1";
+            if (nProfesionalId > 0)
+                cmdText = cmdText + " And PK_Profesional=" + nProfesionalId.ToString();
+            if (sUsuario.Trim() != "")
+                cmdText = cmdText + " And Usuario=@Usuario";
+            if (sPw.Trim() != "")
+                cmdText = cmdText + " And Pw=@Pw";
+            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
+            sqlCommand.Parameters.AddWithValue("@Usuario", sUsuario.Trim());
+            sqlCommand.Parameters.AddWithValue("@Pw", MinoLor.Criptografia.AlgoritmoRijndael.EncriptaDato(sPw.Trim()));
+            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
+            CProfesional objProfesional = (CProfesional)null;
+            if (myReader.Read())
+                objProfesional = this.getObj_Profesional(myReader);
+            myReader.Close();
+            this.DisConnect();
+            return objProfesional;
+        }
+        catch (System.Exception ex)
+        {
+            this.DisConnect();
+            return (CProfesional)null;
+        }
+    }
+
+    public CAcceso_Profesional get_Acceso_Profesional(int nProfesionalId)
+    {
+        try
+        {
+            if (!this.Connect())
+                return (CAcceso_Profesional)null;
+            string cmdText = "Select * From Acceso_Profesional Where FK_Profesional=" + nProfesionalId.ToString() + " Order by Fecha desc, PK_Acceso_Profesional desc";
+            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
+            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
+            CAcceso_Profesional objAcceso = (CAcceso_Profesional)null;
+            if (myReader.Read())
+            {
+                objAcceso = new CAcceso_Profesional();
+                objAcceso.m_nPK_Acceso_Profesional = myReader.GetInt32(myReader.GetOrdinal("PK_Acceso_Profesional"));
+                objAcceso.m_nFK_Profesional = myReader.GetInt32(myReader.GetOrdinal("FK_Profesional"));
+                if (!myReader.IsDBNull(myReader.GetOrdinal("Fecha")))
+                    objAcceso.m_dFecha = myReader.GetDateTime(myReader.GetOrdinal("Fecha"));
+                if (!myReader.IsDBNull(myReader.GetOrdinal("Ip")))
+                    objAcceso.m_sIp = myReader.GetString(myReader.GetOrdinal("Ip"));
+                if (!myReader.IsDBNull(myReader.GetOrdinal("Navegador")))
+                    objAcceso.m_sNavegador = myReader.GetString(myReader.GetOrdinal("Navegador"));
+                if (!myReader.IsDBNull(myReader.GetOrdinal("Resolucion")))
+                    objAcceso.m_sResolucion = myReader.GetString(myReader.GetOrdinal("Resolucion"));
+            }
+            myReader.Close();
+            this.DisConnect();
+            return objAcceso;
+        }
+        catch (System.Exception ex)
+        {
+            this.DisConnect();
+            return (CAcceso_Profesional)null;
+        }
+    }
+
+    public int getNum_Accesos(int nProfesionalId)
+    {
+        try
+        {
+            if (!this.Connect())
+                return -1;
+            string cmdText = "Select count(*) as Num From Acceso_Profesional Where FK_Profesional=" + nProfesionalId.ToString();
+            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
+            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
+            int nAccesos = 0;
+            if (myReader.Read())
+                nAccesos = myReader.GetInt32(myReader.GetOrdinal("Num"));
+            myReader.Close();
+            this.DisConnect();
+            return nAccesos;
+        }
+        catch (System.Exception ex)
+        {
+            this.DisConnect();
+            return -1;
+        }
+    }
+
     public string getListaAbs(int PK_Profesional)
     {
         try
