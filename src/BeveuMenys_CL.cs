@@ -217,7 +217,7 @@ public class CItem
         {
             if (iface.Connect())
             {
-                string sSQL = "DELETE FROM Tema_Item where FK_Tema=" + nTemaId;
+                string sSQL = "DELETE FROM Tema_Item where FK_Tema=" + nTemaId + " and FK_Item=" + m_nPK_Item.ToString();
                 SqlCommand cmd = new SqlCommand(sSQL, iface.m_sqlConn);
                 cmd.ExecuteNonQuery();
                 iface.DisConnect();
@@ -296,7 +296,7 @@ public class CItem
         {
             if (iface.Connect())
             {
-                string sSQL = "DELETE FROM Tag_Item where FK_Tag=" + nTagId;
+                string sSQL = "DELETE FROM Tag_Item where FK_Tag=" + nTagId + " and FK_Item=" + m_nPK_Item.ToString();
                 SqlCommand cmd = new SqlCommand(sSQL, iface.m_sqlConn);
                 cmd.ExecuteNonQuery();
                 iface.DisConnect();
