@@ -5,11 +5,6 @@ namespace BeveuMenys_CL.Tests;
 // J4: photo albums and their gallery.
 public class AlbumTests : DbTest
 {
-    private static List<int> Ids(ArrayList albums)
-    {
-        return albums == null ? new List<int>() : albums.Cast<CAlbum>().Select(a => a.m_nPK_Album).ToList();
-    }
-
     [Fact]
     public void Album_AddGetSaveListAndRemove()
     {
@@ -27,7 +22,7 @@ public class AlbumTests : DbTest
         album = iface.get_Album(nAlbum);
         Assert.Equal("Fotos de la jornada", album.m_sDescripcionAlbum);
         Assert.Equal(12, album.m_nTotalFotos);
-        Assert.Equal(new List<int> { nAlbum }, Ids(iface.getAll_Albums("", true)));
+        Assert.Equal(new List<int> { nAlbum }, Ids<CAlbum>(iface.getAll_Albums("", true), t => t.m_nPK_Album));
 
         Assert.True(iface.remove_Album(nAlbum));
         Assert.Null(iface.get_Album(nAlbum));
@@ -47,12 +42,12 @@ public class AlbumTests : DbTest
         curs.m_bDestacado = true;
         curs.save();
 
-        Assert.Equal(new List<int> { nFira, nCurs, nJornada }, Ids(iface.getAll_Albums("", false)));
-        Assert.Equal(new List<int> { nCurs, nJornada }, Ids(iface.getAll_Albums("JORNADA", false)));
-        Assert.Equal(new List<int> { nCurs }, Ids(iface.getAll_Albums("jornada", true)));
-        Assert.Equal(new List<int> { nCurs }, Ids(iface.getAll_AlbumsDestacados("", true)));
-        Assert.Equal(new List<int> { nFira, nJornada }, Ids(iface.getAll_AlbumsDestacados("", false)));
-        Assert.Equal(new List<int> { nJornada }, Ids(iface.getAll_AlbumsDestacados("jornada", false)));
+        Assert.Equal(new List<int> { nFira, nCurs, nJornada }, Ids<CAlbum>(iface.getAll_Albums("", false), t => t.m_nPK_Album));
+        Assert.Equal(new List<int> { nCurs, nJornada }, Ids<CAlbum>(iface.getAll_Albums("JORNADA", false), t => t.m_nPK_Album));
+        Assert.Equal(new List<int> { nCurs }, Ids<CAlbum>(iface.getAll_Albums("jornada", true), t => t.m_nPK_Album));
+        Assert.Equal(new List<int> { nCurs }, Ids<CAlbum>(iface.getAll_AlbumsDestacados("", true), t => t.m_nPK_Album));
+        Assert.Equal(new List<int> { nFira, nJornada }, Ids<CAlbum>(iface.getAll_AlbumsDestacados("", false), t => t.m_nPK_Album));
+        Assert.Equal(new List<int> { nJornada }, Ids<CAlbum>(iface.getAll_AlbumsDestacados("jornada", false), t => t.m_nPK_Album));
     }
 
     [Fact]

@@ -5,11 +5,6 @@ namespace BeveuMenys_CL.Tests;
 // J3: library items (documents, links, photos, videos) and their topic and tag links.
 public class ItemTests : DbTest
 {
-    private static List<int> Ids(ArrayList items)
-    {
-        return items == null ? new List<int>() : items.Cast<CItem>().Select(i => i.m_nPK_Item).ToList();
-    }
-
     private static int AddItem(CInterface iface, string sNombre, bool bDocumento, bool bEnlace, string sAlta)
     {
         CItem item = new CItem();
@@ -67,14 +62,14 @@ public class ItemTests : DbTest
         int nTema = iface.add_Tema("Biblioteca", 0);
         iface.get_Item(nDoc).add_Tema(nTema);
 
-        Assert.Equal(new List<int> { nLink, nFoto, nDoc }, Ids(iface.getAll_Items(0, -1, -1, "", "", false, -1, false, false, false)));
-        Assert.Equal(new List<int> { nLink }, Ids(iface.getAll_Items(1, -1, -1, "", "", false, -1, false, false, false)));
-        Assert.Equal(new List<int> { nDoc }, Ids(iface.getAll_Items(0, -1, -1, "", "", false, nTema, false, false, false)));
-        Assert.Equal(new List<int> { nLink, nDoc }, Ids(iface.getAll_Items(0, -1, -1, "", "", true, -1, true, false, false)));
-        Assert.Equal(new List<int> { nLink }, Ids(iface.getAll_Items(0, -1, -1, "we", "", false, -1, true, true, false)));
+        Assert.Equal(new List<int> { nLink, nFoto, nDoc }, Ids<CItem>(iface.getAll_Items(0, -1, -1, "", "", false, -1, false, false, false), t => t.m_nPK_Item));
+        Assert.Equal(new List<int> { nLink }, Ids<CItem>(iface.getAll_Items(1, -1, -1, "", "", false, -1, false, false, false), t => t.m_nPK_Item));
+        Assert.Equal(new List<int> { nDoc }, Ids<CItem>(iface.getAll_Items(0, -1, -1, "", "", false, nTema, false, false, false), t => t.m_nPK_Item));
+        Assert.Equal(new List<int> { nLink, nDoc }, Ids<CItem>(iface.getAll_Items(0, -1, -1, "", "", true, -1, true, false, false), t => t.m_nPK_Item));
+        Assert.Equal(new List<int> { nLink }, Ids<CItem>(iface.getAll_Items(0, -1, -1, "we", "", false, -1, true, true, false), t => t.m_nPK_Item));
         Assert.Null(iface.getAll_Items(0, -1, -1, "", "", false, -1, false, false, true));
 
-        Assert.Equal(new List<int> { nDoc, nLink }, Ids(iface.getAll_Items(nLink + ";" + nDoc + ";" + nFoto + ";x")));
+        Assert.Equal(new List<int> { nDoc, nLink }, Ids<CItem>(iface.getAll_Items(nLink + ";" + nDoc + ";" + nFoto + ";x"), t => t.m_nPK_Item));
         Assert.Null(iface.getAll_Items(""));
     }
 
@@ -89,8 +84,8 @@ public class ItemTests : DbTest
         hidden.m_bPublicacion = false;
         hidden.Save();
 
-        Assert.Equal(new List<int> { nDoc2 }, Ids(iface.getAll_Items_InfoUtil(true, false)));
-        Assert.Equal(new List<int> { nLink }, Ids(iface.getAll_Items_InfoUtil(false, true)));
+        Assert.Equal(new List<int> { nDoc2 }, Ids<CItem>(iface.getAll_Items_InfoUtil(true, false), t => t.m_nPK_Item));
+        Assert.Equal(new List<int> { nLink }, Ids<CItem>(iface.getAll_Items_InfoUtil(false, true), t => t.m_nPK_Item));
         Assert.Empty(iface.getAll_Items_InfoUtil(true, true));
     }
 
@@ -102,15 +97,15 @@ public class ItemTests : DbTest
         int nBiblio = iface.add_ItemBiblioteca("Memòria 2025");
         Assert.Equal(nFirst + 1, nBiblio);
         Assert.True(iface.get_Item(nBiblio).m_bPermiso);
-        Assert.Equal(new List<int> { nFirst }, Ids(iface.getAll_ItemsBiblioteca("", "", -1)));
+        Assert.Equal(new List<int> { nFirst }, Ids<CItem>(iface.getAll_ItemsBiblioteca("", "", -1), t => t.m_nPK_Item));
 
         CItem item = iface.get_Item(nBiblio);
         item.m_bEnlace = true;
         item.Save();
         int nTema = iface.add_Tema("Biblioteca", 0);
         item.add_Tema(nTema);
-        Assert.Equal(new List<int> { nBiblio }, Ids(iface.getAll_ItemsBiblioteca("memòria", "", -1)));
-        Assert.Equal(new List<int> { nBiblio }, Ids(iface.getAll_ItemsBiblioteca("", "", nTema)));
+        Assert.Equal(new List<int> { nBiblio }, Ids<CItem>(iface.getAll_ItemsBiblioteca("memòria", "", -1), t => t.m_nPK_Item));
+        Assert.Equal(new List<int> { nBiblio }, Ids<CItem>(iface.getAll_ItemsBiblioteca("", "", nTema), t => t.m_nPK_Item));
     }
 
     [Fact]

@@ -5,11 +5,6 @@ namespace BeveuMenys_CL.Tests;
 // J1: topics and their links to items.
 public class TemaTests : DbTest
 {
-    private static List<int> Ids(ArrayList temas)
-    {
-        return temas == null ? new List<int>() : temas.Cast<CTema>().Select(t => t.m_nPK_Tema).ToList();
-    }
-
     [Fact]
     public void Tema_AddGetListSaveAndRemoveWithItsItemLinks()
     {
@@ -27,7 +22,7 @@ public class TemaTests : DbTest
         tema = iface.get_Tema(nTema);
         Assert.Equal("blau", tema.m_sEstilo);
         Assert.True(tema.m_bDocumento);
-        Assert.Equal(new List<int> { nTema }, Ids(iface.getAll_Temas(nRoot, "", false, true, false, false, false)));
+        Assert.Equal(new List<int> { nTema }, Ids<CTema>(iface.getAll_Temas(nRoot, "", false, true, false, false, false), t => t.m_nPK_Tema));
 
         CItem item = new CItem();
         item.m_sNombre = "Guia";
@@ -36,7 +31,7 @@ public class TemaTests : DbTest
         item = iface.get_Item(nItem);
         item.add_Tema(nTema);
         Assert.Equal(nTema, ((CTema_Item)iface.getAll_TemasItems(nItem, -1, -1)[0]).m_nFK_Tema);
-        Assert.Equal(new List<int> { nTema }, Ids(iface.getAll_TemasMaterials()));
+        Assert.Equal(new List<int> { nTema }, Ids<CTema>(iface.getAll_TemasMaterials(), t => t.m_nPK_Tema));
 
         Assert.True(iface.remove_Tema(nTema));
         Assert.Null(iface.get_Tema(nTema));
@@ -57,9 +52,9 @@ public class TemaTests : DbTest
         noticia.m_bNoticia = true;
         noticia.Save();
 
-        Assert.Equal(new List<int> { nTabac }, Ids(iface.getAll_Temas(nRoot, "", false, false, false, false, false)));
-        Assert.Equal(new List<int> { nAlcohol }, Ids(iface.getAll_Temas(nRoot, "", false, false, true, false, false)));
-        Assert.Equal(new List<int> { nTabac, nTabaquisme }, Ids(iface.getAll_Temas(-1, "TAB", false, false, false, false, false)));
+        Assert.Equal(new List<int> { nTabac }, Ids<CTema>(iface.getAll_Temas(nRoot, "", false, false, false, false, false), t => t.m_nPK_Tema));
+        Assert.Equal(new List<int> { nAlcohol }, Ids<CTema>(iface.getAll_Temas(nRoot, "", false, false, true, false, false), t => t.m_nPK_Tema));
+        Assert.Equal(new List<int> { nTabac, nTabaquisme }, Ids<CTema>(iface.getAll_Temas(-1, "TAB", false, false, false, false, false), t => t.m_nPK_Tema));
         Assert.Null(iface.getAll_Temas(nOther, "alcohol", false, false, false, false, false));
     }
 
@@ -73,7 +68,7 @@ public class TemaTests : DbTest
         int nCampanyes = iface.add_Tema("Campanyes", nNoticies);
         iface.add_Tema("Guies", nBiblioteca);
 
-        Assert.Equal(new List<int> { nCampanyes, nSalut }, Ids(iface.getAll_Temas(CInterface.TipoTema.Noticies)));
+        Assert.Equal(new List<int> { nCampanyes, nSalut }, Ids<CTema>(iface.getAll_Temas(CInterface.TipoTema.Noticies), t => t.m_nPK_Tema));
         Assert.Null(iface.getAll_Temas(CInterface.TipoTema.Activitats_formatives));
     }
 

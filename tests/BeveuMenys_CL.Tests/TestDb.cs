@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Data.SqlClient;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -35,6 +36,12 @@ public abstract class DbTest
         conn.Open();
         new SqlCommand(sql, conn).ExecuteNonQuery();
         conn.Close();
+    }
+
+    /// <summary>The ids of a list the library returns, in its order; none for null.</summary>
+    protected static List<int> Ids<T>(ArrayList list, Func<T, int> id)
+    {
+        return list == null ? new List<int>() : list.Cast<T>().Select(id).ToList();
     }
 
     /// <summary>The first column of every row, as text.</summary>
