@@ -379,7 +379,7 @@ using ICSharpCode.SharpZipLib.Zip;
                     else sFields = sFields + ", Activo=0";
                     if (!(m_nPadreId < 0)) sFields = sFields + ", PadreId=" + m_nPadreId;
 
-                    if (m_dtFechaUltimoComentario.ToShortDateString() != "01/01/0001") sFields = sFields + ", FechaUltimoComentario='" + m_dtFechaComentario.ToString() + "'";
+                    if (m_dtFechaUltimoComentario.ToShortDateString() != "01/01/0001") sFields = sFields + ", FechaUltimoComentario='" + m_dtFechaUltimoComentario.ToString() + "'";
                     if (!(m_nNumComentarios < 0)) sFields = sFields + ", NumComentarios=" + m_nNumComentarios;
                     if (m_sTitularComentario.Trim() != "") sFields = sFields + ", TitularComentario=@TitularComentario";
                     if (m_sComentario.Trim() != "") sFields = sFields + ", Comentario=@Comentario";

@@ -150,7 +150,15 @@ namespace System.Data.SqlClient
 
         public bool Read() { return m_reader.Read(); }
         public void Close() { m_reader.Close(); }
-        public int GetOrdinal(string name) { return m_reader.GetOrdinal(name); }
+        public int GetOrdinal(string name)
+        {
+            // As SQL Server's client: the first column of that name, exact case first (SELECT * over a join can repeat a name).
+            for (int i = 0; i < m_reader.FieldCount; i++)
+                if (m_reader.GetName(i) == name) return i;
+            for (int i = 0; i < m_reader.FieldCount; i++)
+                if (string.Equals(m_reader.GetName(i), name, StringComparison.OrdinalIgnoreCase)) return i;
+            throw new IndexOutOfRangeException(name);
+        }
         public bool IsDBNull(int i) { return m_reader.IsDBNull(i); }
         public string GetString(int i) { return m_reader.GetString(i); }
         public int GetInt32(int i) { return m_reader.GetInt32(i); }
