@@ -134,7 +134,7 @@ using Microsoft.Office.Interop.Excel;
                         if (fechainicio.Trim() != "")
                             query += " And Inicio >=@FechaInicio";
                         if (fechafin.Trim() != "")
-                            query += " And Fin >=@FechaFin";
+                            query += " And Fin <=@FechaFin";
                     }
 
                     query += " Order by Inicio desc";
@@ -582,9 +582,9 @@ using Microsoft.Office.Interop.Excel;
                         if (Ap2.Trim() != "")
                             query += " Or Apellido_2 like '%' + @Ap2 + '%'";
                         if (MailPers.Trim() != "")
-                            query += " Or Email_personal like '%' + @MailPers + '%'";
+                            query += " Or Email like '%' + @MailPers + '%'";
                         if (MailProf.Trim() != "")
-                            query += " Or Email_profesional like '%' + @MailProf + '%'";
+                            query += " Or Email like '%' + @MailProf + '%'";
                         query += " )";
                     }
                     if ((NoAsistido && Asistido) || (!NoAsistido && !Asistido))
@@ -599,16 +599,16 @@ using Microsoft.Office.Interop.Excel;
                     if (NoMostrarInvitados)
                         query += " And FK_Rol<>1";
                     if (MailPers.Trim() != "" && MailProf.Trim() != "")
-                        query += " And ( Email_personal like '%' + @MailPers + '%' Or EMail_profesional like '%' + @MailProf + '%')";
+                        query += " And ( Email like '%' + @MailPers + '%' Or Email like '%' + @MailProf + '%')";
                     else
                     {
                         if (MailPers.Trim() != "")
-                            query += " And Email_personal like '%' + @MailPers + '%'";
+                            query += " And Email like '%' + @MailPers + '%'";
                         if (MailProf.Trim() != "")
-                            query += " And EMail_profesional like '%' + @MailProf + '%'";
+                            query += " And Email like '%' + @MailProf + '%'";
                     }
                     if (nombreAbs.Trim() != "")
-                        query += " And PK_Profesional in (Select FK_Profesional from Profesional_Abs where FK_Abs in (Select PK_Abs from Abs where Nombre like '%' + @NombreAbs + '%'))";
+                        query += " And PK_Profesional in (Select FK_Profesional from Profesional_Abs where FK_Abs in (Select PK_Abs from Abs where NombreAbs like '%' + @NombreAbs + '%'))";
                     query += " Order by p.Apellido_1";
                     SqlCommand myCommand = new SqlCommand(query, m_sqlConn);
                     myCommand.Parameters.AddWithValue("@Nick", Nick.Trim());
@@ -663,8 +663,8 @@ using Microsoft.Office.Interop.Excel;
                         query += " Or Nombre like '%' + @NombreProf + '%'";
                         query += " Or Apellido_1 like '%' + @NombreProf + '%'";
                         query += " Or Apellido_2 like '%' + @NombreProf + '%'";
-                        query += " Or Email_personal like '%' + @NombreProf + '%'";
-                        query += " Or Email_profesional like '%' + @NombreProf + '%'";
+                        query += " Or Email like '%' + @NombreProf + '%'";
+                        query += " Or Email like '%' + @NombreProf + '%'";
                         query += " )";
                     }
 
@@ -679,7 +679,7 @@ using Microsoft.Office.Interop.Excel;
                     }
 
                     if (nombreAbs.Trim() != "")
-                        query += " And PK_Profesional in (Select FK_Profesional from Profesional_Abs where FK_Abs in (Select PK_Abs from Abs where Nombre like '%' + @NombreAbs + '%'))";
+                        query += " And PK_Profesional in (Select FK_Profesional from Profesional_Abs where FK_Abs in (Select PK_Abs from Abs where NombreAbs like '%' + @NombreAbs + '%'))";
                     query += " Order by p.Apellido_1";
 
                     SqlCommand myCommand = new SqlCommand(query, m_sqlConn);
@@ -785,9 +785,9 @@ using Microsoft.Office.Interop.Excel;
                         if (Ap2.Trim() != "")
                             query += " Or Apellido_2 like '%' + @Ap2 + '%'";
                         if (MailPers.Trim() != "")
-                            query += " Or Email_personal like '%' + @MailPers + '%'";
+                            query += " Or Email like '%' + @MailPers + '%'";
                         if (MailProf.Trim() != "")
-                            query += " Or Email_profesional like '%' + @MailProf + '%'";
+                            query += " Or Email like '%' + @MailProf + '%'";
                         query += " )";
                     }
                     if ((NoAsistido && Asistido) || (!NoAsistido && !Asistido))
@@ -802,16 +802,16 @@ using Microsoft.Office.Interop.Excel;
                     if (NoMostrarInvitados)
                         query += " And FK_Rol<>1";
                     if (MailPers.Trim() != "" && MailProf.Trim() != "")
-                        query += " And ( Email_personal like '%' + @MailPers + '%' Or EMail_profesional like '%' + @MailProf + '%')";
+                        query += " And ( Email like '%' + @MailPers + '%' Or Email like '%' + @MailProf + '%')";
                     else
                     {
                         if (MailPers.Trim() != "")
-                            query += " And Email_personal like '%' + @MailPers + '%'";
+                            query += " And Email like '%' + @MailPers + '%'";
                         if (MailProf.Trim() != "")
-                            query += " And EMail_profesional like '%' + @MailProf + '%'";
+                            query += " And Email like '%' + @MailProf + '%'";
                     }
                     if (nombreAbs.Trim() != "")
-                        query += " And PK_Profesional in (Select FK_Profesional from Profesional_Abs where FK_Abs in (Select PK_Abs from Abs where Nombre like '%' + @NombreAbs + '%'))";
+                        query += " And PK_Profesional in (Select FK_Profesional from Profesional_Abs where FK_Abs in (Select PK_Abs from Abs where NombreAbs like '%' + @NombreAbs + '%'))";
                     query += " Order by p.Apellido_1";
                     SqlCommand myCommand = new SqlCommand(query, m_sqlConn);
                     myCommand.Parameters.AddWithValue("@Nick", Nick.Trim());

@@ -914,7 +914,7 @@ public partial class CInterface
 				}
 				if (nombreAbs.Trim() != "")
 				{
-					sSelectCommand = sSelectCommand + " And PK_Profesional in (Select FK_Profesional from Profesional_Abs where FK_Abs in (Select PK_Abs from Abs where Nombre like @Abs))";
+					sSelectCommand = sSelectCommand + " And PK_Profesional in (Select FK_Profesional from Profesional_Abs where FK_Abs in (Select PK_Abs from Abs where NombreAbs like @Abs))";
 				}
 					
 				//Variables per obtenir resultat de la consulta
