@@ -68,7 +68,7 @@ public partial class CInterface
 				sQuery = sQuery + "AND r1.ElementoB != (SELECT r2.ElementoB FROM Relacion as r2 WHERE r2.tipoElementoA = 'abs' AND r2.tipoElementoB = 'profesional' AND r2.ElementoB = r1.ElementoB)))) ";
 
                 sQuery = sQuery + "OR ((r1.ElementoB = " + nElementoOrigen + ") ";
-                sQuery = sQuery + "AND (r1.tipoElementoB = @origen)) ";
+                sQuery = sQuery + "AND (r1.tipoElementoB = @origen) ";
                 sQuery = sQuery + "AND ((r1.tipoElementoA = @destino) ";
 				//evita que haya 2 CAs de un mismo CAS
                 sQuery = sQuery + "AND (r1.ElementoA != (SELECT r2.ElementoA FROM Relacion as r2 WHERE r2.tipoElementoB = 'abs' AND r2.tipoElementoA = 'profesional' AND r2.ElementoA = r1.ElementoA) ";

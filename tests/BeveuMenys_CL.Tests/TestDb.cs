@@ -38,6 +38,50 @@ public abstract class DbTest
         conn.Close();
     }
 
+    /// <summary>One row in each reference table an ABS, CAP or CAS joins (ids 1), and a second comarca and region.</summary>
+    protected static void AddReferenceRows()
+    {
+        Exec("INSERT INTO Sap (Nombre_Sap) VALUES ('SAP Girona'); INSERT INTO Ambito (Nombre_Ambito) VALUES ('Urbà');" +
+             "INSERT INTO Comarca (Nombre_Comarca) VALUES ('Gironès'); INSERT INTO Comarca (Nombre_Comarca) VALUES ('Selva');" +
+             "INSERT INTO Municipio (Nombre_Municipio) VALUES ('Girona');" +
+             "INSERT INTO RegionSanitaria (Nombre_RegionSanitaria) VALUES ('Girona'); INSERT INTO RegionSanitaria (Nombre_RegionSanitaria) VALUES ('Barcelona');" +
+             "INSERT INTO Proveidors (Nom_Proveidor) VALUES ('ICS'); INSERT INTO PrefsCoordCas (DarrerContacte) VALUES (0);");
+    }
+
+    /// <summary>An ABS made through the library, joined to the reference rows of AddReferenceRows.</summary>
+    protected static int NewAbs(CInterface iface, string sNombre)
+    {
+        CAbs abs = new CAbs();
+        abs.m_nPK_Abs = iface.add_Abs(sNombre);
+        abs.m_sNombreAbs = sNombre;
+        abs.m_nFK_Sap = abs.m_nFK_Ambito = abs.m_nFK_RegionSanitaria = abs.m_nFK_Comarca = abs.m_nFK_Municipio = 1;
+        abs.m_nFK_Proveidors = abs.m_nFKCoordinacioCas = 1;
+        abs.save();
+        return abs.m_nPK_Abs;
+    }
+
+    /// <summary>A CAP made through the library, in comarca and region 1.</summary>
+    protected static int NewCap(CInterface iface, string sNombre)
+    {
+        CCap cap = new CCap();
+        cap.m_nPK_Cap = iface.add_Cap(sNombre);
+        cap.m_sNombre_Cap = sNombre;
+        cap.m_nFK_RegionSanitaria = cap.m_nFK_Comarca = cap.m_nFK_Municipio = 1;
+        cap.Save();
+        return cap.m_nPK_Cap;
+    }
+
+    /// <summary>A CAS made through the library, in comarca and region 1.</summary>
+    protected static int NewCas(CInterface iface, string sNombre)
+    {
+        CCas cas = new CCas();
+        cas.m_nPK_Cas = iface.add_Cas(sNombre);
+        cas.m_sNombre_Cas = sNombre;
+        cas.m_nFK_RegionSanitaria = cas.m_nFK_Comarca = cas.m_nFK_Municipio = 1;
+        cas.Save();
+        return cas.m_nPK_Cas;
+    }
+
     /// <summary>The ids of a list the library returns, in its order; none for null.</summary>
     protected static List<int> Ids<T>(ArrayList list, Func<T, int> id)
     {
