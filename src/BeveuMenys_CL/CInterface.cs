@@ -243,7 +243,7 @@ public partial class CInterface
             {
                 string cls_Tabla = "SELECT * FROM Comarca Where 1=1";
                 if (nComarcaId > 0) cls_Tabla += " and PK_Comarca=" + nComarcaId.ToString();
-                if (sNombre != "") cls_Tabla += " and Nombre=@Nombre";
+                if (sNombre != "") cls_Tabla += " and Nombre_Comarca=@Nombre";
                 SqlCommand mySelect = new SqlCommand(cls_Tabla, this.m_sqlConn);
                 if (sNombre != "") mySelect.Parameters.AddWithValue("@Nombre", sNombre.ToString());
                 SqlDataReader myReader = mySelect.ExecuteReader();

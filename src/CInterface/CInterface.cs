@@ -691,7 +691,7 @@ public partial class CInterface
                     sQuery = sQuery + "PK_Sap=" + nSapId.ToString();
 
                 if (sNombre != "")
-                    sQuery = sQuery + "Nombre_Sap=@sNombre";
+                    sQuery = sQuery + (nSapId > 0 ? " And " : "") + "Nombre_Sap=@sNombre";
 
                 SqlCommand myCommand = new SqlCommand(sQuery, this.m_sqlConn);
                 myCommand.Parameters.AddWithValue("@sNombre", sNombre ?? "");
@@ -782,7 +782,7 @@ public partial class CInterface
                     sQuery = sQuery + "PK_Ambito=" + nAmbitoId.ToString();
 
                 if (sNombre != "")
-                    sQuery = sQuery + "Nombre_Ambito=@sNombre";
+                    sQuery = sQuery + (nAmbitoId > 0 ? " And " : "") + "Nombre_Ambito=@sNombre";
 
                 SqlCommand myCommand = new SqlCommand(sQuery, this.m_sqlConn);
                 myCommand.Parameters.AddWithValue("@sNombre", sNombre ?? "");

@@ -278,7 +278,7 @@ public partial class CInterface
         {
             if (Connect())
             {
-                string sql = "SELECT * FROM Abs where 1=1 ";
+                string sql = "SELECT * FROM Abs as a LEFT JOIN Proveidors as p ON p.PK_Proveidor=a.Fk_Proveidor where 1=1 ";
 
                 sql += " Order by NombreAbs";
 
