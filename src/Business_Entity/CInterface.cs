@@ -703,7 +703,7 @@ public partial class CInterface
 			if (this.Connect())
 			{
 				//Construir consulta
-				string sSelectCommand = "SELECT * FROM Pedido, TipoPedido, Profesional Where Fk_Profesional=Pk_Profesional And PK_TipoPedido=FK_TipoPedido ";
+				string sSelectCommand = "SELECT * FROM Pedido, TipoPedido, Profesional Where Fk_Profesional=Pk_Profesional And PK_TipoPedido=Tipo_Pedido ";
 				sSelectCommand = sSelectCommand + " And (1=2 ";
 
 				//Acotar l'àmbit de la cerca en funció dels items amb ID continguts a l'array de ids
