@@ -20,9 +20,9 @@ public class CFarmaco_VisitaTratamiento
                 string sValores = "FK_Visita_Tratamiento=" + this.m_nFK_Visita_Tratamiento.ToString();
 
                 if (this.m_nCantidad > 0)
-                    sValores += ", m_nCantidad=" + this.m_nCantidad.ToString();
+                    sValores += ", Cantidad=" + this.m_nCantidad.ToString();
                 if (this.m_nFK_Producto > 0)
-                    sValores += ", m_nFK_Producto=" + this.m_nFK_Producto.ToString();
+                    sValores += ", FK_Producto=" + this.m_nFK_Producto.ToString();
 				
 				string sConsulta = "Update Farmaco_VisitaTratamiento set " + sValores + " Where PK_Farmaco_VisitaTratamiento=" + this.m_nPK_Farmaco_VisitaTratamiento.ToString();
 

@@ -267,7 +267,7 @@ public class CTratamiento
             {
                 string sqlcmd = "SELECT * FROM Visita_Tratamiento Where 1=1";
                 if (nVisitaId >= 0)
-                    sqlcmd += "And PK_Visita_Tratamiento=" + nVisitaId.ToString();                
+                    sqlcmd += " And PK_Visita_Tratamiento=" + nVisitaId.ToString();                
 
                 SqlCommand command = new SqlCommand(sqlcmd, iface.m_sqlConn);
                 SqlDataReader myReader = command.ExecuteReader();
