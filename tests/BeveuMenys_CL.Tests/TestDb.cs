@@ -88,10 +88,10 @@ public abstract class DbTest
         return list == null ? new List<int>() : list.Cast<T>().Select(id).ToList();
     }
 
-    /// <summary>The first column of every row, as text.</summary>
-    protected static List<string> Column(string sql)
+    /// <summary>The first column of every row, as text, from the test's database or from another database file.</summary>
+    protected static List<string> Column(string sql, string sFile = null)
     {
-        SqlConnection conn = new SqlConnection(Environment.GetEnvironmentVariable("BEVEUMENYS_DB"));
+        SqlConnection conn = new SqlConnection(sFile == null ? Environment.GetEnvironmentVariable("BEVEUMENYS_DB") : "Data Source=" + sFile);
         conn.Open();
         SqlDataReader reader = new SqlCommand(sql, conn).ExecuteReader();
         List<string> values = new List<string>();

@@ -25,6 +25,8 @@ public partial class CInterface
            string pathPl32ppt=  ruta + m_sPathbeveumenys_Temp;
             string file_name = "exportAcces_" + System.DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ".mdb";
             File.Copy(pathPl32ppt + "vacio.mdb", pathPl32ppt + file_name);
+            conn = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + pathPl32ppt + file_name);
+            conn.Open();
 
             ConnectODBC();
 
