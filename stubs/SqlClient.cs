@@ -17,7 +17,7 @@ namespace System.Data.SqlClient
 
         public SqlConnection(string connectionString)
         {
-            m_conn = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = DataSourceOf(connectionString), DefaultTimeout = 30 }.ToString());
+            m_conn = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = DataSourceOf(connectionString) }.ToString());
         }
 
         /// <summary>The file named by a connection string's "Data Source"; its other keys are ignored.</summary>
@@ -39,7 +39,7 @@ namespace System.Data.SqlClient
             m_conn.Open();
             using (SqliteCommand cmd = m_conn.CreateCommand())
             {
-                cmd.CommandText = "PRAGMA journal_mode=WAL; PRAGMA busy_timeout=30000;";
+                cmd.CommandText = "PRAGMA journal_mode=WAL;";
                 cmd.ExecuteNonQuery();
             }
         }
@@ -212,9 +212,7 @@ namespace System.Data.SqlClient
             string s = value as string;
             if (s != null && s_dateText.IsMatch(s.Trim()) && DateTime.TryParse(s.Trim(), CultureInfo.CurrentCulture, DateTimeStyles.None, out dt))
                 return dt.ToString(IsoDate, CultureInfo.InvariantCulture);
-            if (value is DateTime)
-                return ((DateTime)value).ToString(IsoDate, CultureInfo.InvariantCulture);
-            return value ?? DBNull.Value;
+            return value;
         }
     }
 }
