@@ -150,7 +150,7 @@ CREATE TABLE Profesional (
     Nombre nvarchar(255), Apellido_1 nvarchar(255), Apellido_2 nvarchar(255), Pw nvarchar(255), Dni nvarchar(20),
     Usuario nvarchar(255), Nick nvarchar(255), Email nvarchar(255), Telefono nvarchar(50), Foto nvarchar(255),
     Sexo nvarchar(10), Observacions ntext, Activo bit DEFAULT 0, Externo bit DEFAULT 0, Antiguo bit DEFAULT 0,
-    TipoCas bit DEFAULT 0, Sugerencias ntext, listaAbs ntext, listaCaps ntext, listaCas ntext, AbsCaps int,
+    TipoCas bit DEFAULT 0, Sugerencias ntext, listaAbs nvarchar(4000), listaCaps nvarchar(4000), listaCas nvarchar(4000), AbsCaps int,
     Encuesta_Realizada bit DEFAULT 0, Baja bit DEFAULT 0
 );
 

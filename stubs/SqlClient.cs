@@ -37,6 +37,11 @@ namespace System.Data.SqlClient
         public void Open()
         {
             m_conn.Open();
+            // T7: text compares as SQL Server's default collation does: case ignored for every letter, accents kept,
+            // trailing blanks ignored, letters in their order; LIKE likewise.
+            m_conn.CreateCollation("NOCASE", (a, b) => CultureInfo.InvariantCulture.CompareInfo.Compare(a.TrimEnd(' '), b.TrimEnd(' '), CompareOptions.IgnoreCase));
+            m_conn.CreateFunction("like", (string sPattern, string s) => sPattern == null || s == null ? (bool?)null
+                : Regex.IsMatch(s, "^" + Regex.Escape(sPattern).Replace("%", ".*").Replace("_", ".") + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline | RegexOptions.CultureInvariant));
             using (SqliteCommand cmd = m_conn.CreateCommand())
             {
                 cmd.CommandText = "PRAGMA journal_mode=WAL;";
@@ -181,8 +186,8 @@ namespace System.Data.SqlClient
 
         public static string Rewrite(string sql)
         {
-            // T1: schema prefixes
-            sql = Regex.Replace(sql, @"\b(dbo|beveumenys)\.", "", RegexOptions.IgnoreCase);
+            // T1: schema prefixes, in the SQL's own text only (a quoted value keeps its text)
+            sql = Regex.Replace(sql, @"'[^']*'|\b(dbo|beveumenys)\.", m => m.Value[0] == '\'' ? m.Value : "", RegexOptions.IgnoreCase);
             // T2: SELECT TOP n ... -> SELECT ... LIMIT n
             Match top = Regex.Match(sql, @"^\s*SELECT\s+TOP\s+(\d+)\s*", RegexOptions.IgnoreCase);
             if (top.Success)

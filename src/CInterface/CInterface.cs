@@ -324,8 +324,8 @@ public partial class CInterface
             {
                 //Elimina els AbsCas del profesional
                 string myQuery = "delete from Relacion ";
-                myQuery = myQuery + "where elementoA =@prof_id AND ( tipoElementoB = 'cas' OR tipoElementoB = 'abs' ) ";
-                myQuery = myQuery + "OR elementoB =@prof_id AND ( tipoElementoA = 'cas' OR tipoElementoA = 'abs' )";
+                myQuery = myQuery + "where elementoA =@prof_id AND tipoElementoA = 'profesional' AND ( tipoElementoB = 'cas' OR tipoElementoB = 'abs' ) ";
+                myQuery = myQuery + "OR elementoB =@prof_id AND tipoElementoB = 'profesional' AND ( tipoElementoA = 'cas' OR tipoElementoA = 'abs' )";
 
                 SqlCommand myCommand = new SqlCommand(myQuery, this.m_sqlConn);
                 myCommand.Parameters.AddWithValue("@prof_id", prof_id ?? "");

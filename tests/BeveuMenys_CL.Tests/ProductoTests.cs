@@ -66,6 +66,7 @@ public class ProductoTests : DbTest
         Assert.Equal(new List<int> { nFulleto, nCartell, nPuntes }, ids(iface.getAll_Productos("", false)));
         Assert.Equal(new List<int> { nFulleto, nCartell }, ids(iface.getAll_Productos("", true)));
         Assert.Equal(new List<int> { nPuntes }, ids(iface.getAll_Productos("p-1", false)));
+        Assert.Equal(new List<int> { nFulleto }, ids(iface.getAll_Productos("FULLETÓ", false)));
         Assert.Null(iface.getAll_Productos("p-1", true));
         Assert.Equal("Material", ((CProducto)iface.getAll_Productos("cartell", true)[0]).m_sNombreTipo);
         Assert.Equal(new List<int> { nCartell, nPuntes }, ids(iface.getAll_Productos(nPuntes + ";" + nCartell + ";x")));

@@ -8,7 +8,7 @@ public class ProfesionalTests : DbTest
     public ProfesionalTests()
     {
         Exec("INSERT INTO Profesion (Nombre_Profesion) VALUES ('Metge'); INSERT INTO Profesion (Nombre_Profesion) VALUES ('Infermera');" +
-             "INSERT INTO Rol (Nombre, Nivel, Mail) VALUES ('Invitat', 1, 'convidats@example.org');" +
+             "INSERT INTO Rol (Nombre, Nivel, Mail) VALUES ('Invitat', 1, 'referents@beveumenys.cat');" +
              "INSERT INTO Profesional (Nombre, Apellido_1, Usuario, FK_Profesion, FK_Rol, Activo) VALUES ('Pere', 'Bosch', 'pbosch', 1, 1, 1);" +
              "INSERT INTO Profesional (Nombre, Apellido_1, Usuario, FK_Profesion, Activo) VALUES ('Anna', 'Puig', 'apuig', 2, 1);");
     }
@@ -20,10 +20,10 @@ public class ProfesionalTests : DbTest
         CProfesional prof = iface.get_Profesional(1, "", "");
         Assert.Equal("Pere", prof.m_sNombre);
         Assert.Equal("Metge", iface.get_Profesion(prof.m_nFK_Profesion).m_sNombre_Profesion);
-        Assert.Equal("convidats@example.org", iface.get_Rol(prof.m_nFK_Rol).m_sMail);
+        Assert.Equal("referents@beveumenys.cat", iface.get_Rol(prof.m_nFK_Rol).m_sMail);
 
         prof.m_sApellido_2 = "Vila";
-        prof.m_sEmail = "pere@example.org";
+        prof.m_sEmail = "nferrer@beveumenys.cat";
         prof.m_sTelefono = "972000000";
         prof.m_nFK_Profesion = 2;
         prof.m_bTipoCas = true;
@@ -32,7 +32,7 @@ public class ProfesionalTests : DbTest
         Assert.True(prof.save());
         prof = iface.get_Profesional(1, "", "");
         Assert.Equal("Vila", prof.m_sApellido_2);
-        Assert.Equal("pere@example.org", prof.m_sEmail);
+        Assert.Equal("nferrer@beveumenys.cat", prof.m_sEmail);
         Assert.Equal(2, prof.m_nFK_Profesion);
         Assert.True(prof.m_bTipoCas);
         Assert.Equal(new DateTime(1970, 4, 3), prof.m_dFechaNacimiento);
@@ -75,8 +75,13 @@ public class ProfesionalTests : DbTest
         Assert.Equal(new[] { 1, 3 }, iface.getAll_ProfesionalesEncuestados().Cast<CProfesional>().Select(p => p.m_nPK_Profesional).OrderBy(n => n));
         Assert.Equal(1, iface.getAll_EncuestasCount());
         Assert.Equal(1, iface.getCountCasRef());
-        Exec("UPDATE Profesional SET AbsCaps=1 WHERE PK_Profesional=2");
+        // saved with a CAS list and no ABS list (written as ' ', which SQL Server compares equal to '')
+        CProfesional anna = iface.get_Profesional(2, "", "");
+        anna.m_slistaCas = "5";
+        Assert.True(anna.save());
         Assert.Equal(2, iface.getCountCasRef());
+        Exec("UPDATE Profesional SET AbsCaps=1 WHERE PK_Profesional=4");
+        Assert.Equal(3, iface.getCountCasRef());
     }
 
     [Fact]

@@ -8,7 +8,8 @@ public class ReferenciaTests : DbTest
     {
         AddReferenceRows();
         Exec("INSERT INTO Sap (Nombre_Sap) VALUES ('SAP Alt Empordà'); INSERT INTO Ambito (Nombre_Ambito) VALUES ('Rural');" +
-             "INSERT INTO Municipio (Nombre_Municipio) VALUES ('Banyoles');" +
+             "INSERT INTO Municipio (Nombre_Municipio) VALUES ('Banyoles'); INSERT INTO Municipio (Nombre_Municipio) VALUES ('Vic');" +
+             "INSERT INTO Municipio (Nombre_Municipio) VALUES ('Òdena');" +
              "INSERT INTO TipoProducto (NombreTipo) VALUES ('Material'); INSERT INTO TipoProducto (NombreTipo) VALUES ('Cartells');" +
              "INSERT INTO TipoPedido (NombreTipo) VALUES ('Urgent'); INSERT INTO TipoPedido (NombreTipo) VALUES ('Normal')");
         CInterface iface = new CInterface();
@@ -23,8 +24,9 @@ public class ReferenciaTests : DbTest
         Assert.Null(iface.get_Comarca(1, "Selva"));
         Assert.Equal(1, iface.get_Comarca("Gironès").m_nPK_Comarca);
 
-        Assert.Equal(new[] { "Banyoles", "Girona" }, iface.getAll_Municipios().Cast<CMunicipio>().Select(m => m.m_sNombre_Municipio));
+        Assert.Equal(new[] { "Banyoles", "Girona", "Òdena", "Vic" }, iface.getAll_Municipios().Cast<CMunicipio>().Select(m => m.m_sNombre_Municipio));
         Assert.Equal(2, iface.get_Municipio("Banyoles").m_nPK_Municipio);
+        Assert.Equal(4, iface.get_Municipio("òdena").m_nPK_Municipio);
         Assert.Equal("Girona", iface.get_Municipio(1).m_sNombre_Municipio);
 
         Assert.Equal(new[] { "SAP Alt Empordà", "SAP Girona" }, iface.getAll_Saps().Cast<CSap>().Select(s => s.m_sNombre_Sap));

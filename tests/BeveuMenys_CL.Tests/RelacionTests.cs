@@ -46,6 +46,7 @@ public class RelacionTests : DbTest
         iface.add_Relacion(1, "cas", 1, "profesional");
         iface.add_Relacion(1, "profesional", 1, "cap");
         iface.add_Relacion(2, "profesional", 1, "abs");
+        iface.add_Relacion(1, "abs", 1, "cas");
 
         Assert.True(iface.isExistRelacionsProfesional("1", "cas"));
         Assert.False(iface.isExistRelacionsProfesional("2", "cas"));
@@ -54,6 +55,7 @@ public class RelacionTests : DbTest
         Assert.False(iface.isExistRelacionsProfesional("1", "cas"));
         Assert.True(iface.isExistRelacionsProfesional("1", "cap"));
         Assert.True(iface.isExistRelacionsProfesional("2", "abs"));
+        Assert.True(iface.exist_Relacion(1, "abs", 1, "cas"));
         Assert.Equal(new List<string> { "" }, Column("SELECT listaAbs || listaCas FROM Profesional WHERE PK_Profesional=1"));
     }
 

@@ -11,7 +11,8 @@ public class TagTests : DbTest
         CInterface iface = new CInterface();
         int nSalut = iface.add_Tag("salut");
         int nAlcohol = iface.add_Tag("alcohol");
-        Assert.Equal(new[] { "alcohol", "salut" }, iface.getAll_Tags().Cast<CTag>().Select(t => t.m_sContenido));
+        iface.add_Tag("Àpats saludables");
+        Assert.Equal(new[] { "alcohol", "Àpats saludables", "salut" }, iface.getAll_Tags().Cast<CTag>().Select(t => t.m_sContenido));
 
         CTag tag = iface.get_Tag(nSalut);
         tag.m_sContenido = "vida sana";
@@ -33,6 +34,6 @@ public class TagTests : DbTest
         Assert.True(iface.remove_Tag(nSalut));
         Assert.Null(iface.get_Tag(nSalut));
         Assert.Empty(iface.getAll_TagsItems(item.m_nPK_Item, -1));
-        Assert.Single(iface.getAll_Tags());
+        Assert.Equal(2, iface.getAll_Tags().Count);
     }
 }
