@@ -7,6 +7,8 @@ string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", ".."
 string dbFile = Path.Combine(root, "example", "beveumenys.db");
 if (Environment.GetEnvironmentVariable("BEVEUMENYS_DB") == null)
     Environment.SetEnvironmentVariable("BEVEUMENYS_DB", "Data Source=" + dbFile);
+else
+    dbFile = (string)new System.Data.Common.DbConnectionStringBuilder { ConnectionString = Environment.GetEnvironmentVariable("BEVEUMENYS_DB") }["Data Source"];
 
 if (!File.Exists(dbFile))
 {

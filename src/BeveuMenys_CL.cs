@@ -634,7 +634,7 @@ public class CPedido
 				SqlCommand cmd = new SqlCommand( sSQL, iface.m_sqlConn );
 				cmd.ExecuteNonQuery();
 				
-				sSQL = "select max(PK_LineaPedido) from LineaPedido";
+				sSQL = "select cast(@@IDENTITY as int)";
 				cmd.CommandText = sSQL;
 				SqlDataReader reader = cmd.ExecuteReader();
 				

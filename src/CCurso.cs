@@ -202,7 +202,7 @@ public class CCurso
 	
 	public int getAll_InscritosCount()
 	{
-		return iface.getAll_InscritosCount(this.m_nPK_Curso, true, true, "", "", "", "", "", "", true, "");
+		return iface.getAll_InscritosCount(this.m_nPK_Curso, false, true, "", "", "", "", "", "", true, "");
 	}
 
 	public int getAll_InscritosCount(bool NoAsistido, bool Asistido, string nombreAbs, string Nombre, string Ap1, string Ap2, 
@@ -409,7 +409,7 @@ public class CCurso
                     
 					add_inscrip.ExecuteNonQuery();
 
-					sConsulta = "select max(PK_Inscripcion) from Inscripcion";
+					sConsulta = "select cast(@@IDENTITY as int)";
 
 					add_inscrip.CommandText = sConsulta;
 

@@ -25,7 +25,7 @@ using ICSharpCode.SharpZipLib.Zip;
         public string m_sbeveumenys_Smtp = Environment.GetEnvironmentVariable("BEVEUMENYS_SMTP") ?? "mail.program.example";
         public string m_sbeveumenys_Mail = "info@program.example";
         public string m_sbeveumenys_Usr = "info@program.example";
-        public string m_sbeveumenys_Pw = "<smtp-password>";
+        public string m_sbeveumenys_Pw = Environment.GetEnvironmentVariable("BEVEUMENYS_SMTP_PW") ?? "<smtp-password>";
         public ArrayList m_lstAbs = new ArrayList();
         public ArrayList m_lstCaps = new ArrayList();
         public ArrayList m_lstProf = new ArrayList();
@@ -201,10 +201,10 @@ using ICSharpCode.SharpZipLib.Zip;
                 if (Connect())
                 {
                     string sql = "";
-                    sql = "DELETE FROM farmaco_VisitaTratamiento where FK_Visita_Tratamiento in (select PK_Visita_Tratamiento from Visita_Tratamiento where FK_Tratamiento=" + nTratamientoId.ToString() + ")";
+                    sql = "DELETE FROM farmaco_VisitaTratamiento where FK_Visita_Tratamiento in (select PK_Visita_Tratamiento from Visita_Tratamiento where FK_Tratamiento in (select PK_Tratamiento from Tratamiento where PK_Tratamiento=" + nTratamientoId.ToString() + (nProfesionalId > 0 ? " And FK_Profesional=" + nProfesionalId.ToString() : "") + "))";
                     SqlCommand cmd = new SqlCommand(sql, m_sqlConn);
                     cmd.ExecuteNonQuery();
-                    sql = "DELETE FROM Visita_Tratamiento where FK_Tratamiento=" + nTratamientoId.ToString();
+                    sql = "DELETE FROM Visita_Tratamiento where FK_Tratamiento in (select PK_Tratamiento from Tratamiento where PK_Tratamiento=" + nTratamientoId.ToString() + (nProfesionalId > 0 ? " And FK_Profesional=" + nProfesionalId.ToString() : "") + ")";
                     cmd = new SqlCommand(sql, m_sqlConn);
                     cmd.ExecuteNonQuery();
                     sql = "DELETE FROM Tratamiento where PK_Tratamiento=" + nTratamientoId.ToString();
@@ -279,7 +279,7 @@ using ICSharpCode.SharpZipLib.Zip;
                     if (trata.m_dtDiaD.ToShortDateString() != "01/01/0001")
                     {
                         sFields = sFields + ", DiaD";
-                        sValues = sValues + ", '" + trata.m_dtDiaD.ToShortDateString() + "'";
+                        sValues = sValues + ", @DiaD";
                     }
                     string sql ="Insert into Tratamiento (" + sFields + ", Baja) Values(" + sValues + ", 0)";
 
@@ -287,10 +287,11 @@ using ICSharpCode.SharpZipLib.Zip;
                     SqlCommand cmd = new SqlCommand(sql, m_sqlConn);
                     if (trata.m_sCodigo_Paciente.Trim() != "") cmd.Parameters.AddWithValue("@Codigo_Paciente", trata.m_sCodigo_Paciente.Trim());
                     if (trata.m_sSexo.Trim() != "") cmd.Parameters.AddWithValue("@Sexo", trata.m_sSexo.Trim());
+                    if (trata.m_dtDiaD.ToShortDateString() != "01/01/0001") cmd.Parameters.AddWithValue("@DiaD", trata.m_dtDiaD.Date);
                     cmd.ExecuteNonQuery();
 
 
-                    sql = "select max(PK_Tratamiento) from Tratamiento";
+                    sql = "select cast(@@IDENTITY as int)";
                     cmd.CommandText = sql;                      
                     SqlDataReader sqlReader = cmd.ExecuteReader();
 

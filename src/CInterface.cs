@@ -376,7 +376,7 @@ using Microsoft.Office.Interop.Excel;
                     myCommand.Parameters.AddWithValue("@Nombre", Nombre.Trim().Replace("'", "´"));
                     myCommand.ExecuteNonQuery();
 
-                    query = "select max(PK_Curso) from Curso";
+                    query = "select cast(@@IDENTITY as int)";
                     myCommand.CommandText = query;
 
                     myReader = myCommand.ExecuteReader();
@@ -772,7 +772,7 @@ using Microsoft.Office.Interop.Excel;
                 {
                     string query = "SELECT * FROM Inscripcion as i, Profesional as p Where p.PK_Profesional = i.FK_Profesional";
                     if (idCurso > 0)
-                        query += " And asistencia=1 And i.FK_Curso='" + idCurso.ToString() + "'";
+                        query += " And i.FK_Curso='" + idCurso.ToString() + "'";
                     if (Nick.Trim() != "" || Nombre.Trim() != "" || Ap1.Trim() != "" || Ap2.Trim() != "" || MailPers.Trim() != "" || MailProf.Trim() != "")
                     {
                         query += " And (1=2 ";
@@ -976,7 +976,7 @@ using Microsoft.Office.Interop.Excel;
 
         public int getAll_InscritosCount()
         {
-            return getAll_InscritosCount(m_nPK_Curso, true, true, "", "", "", "", "", "", true, "");
+            return getAll_InscritosCount(m_nPK_Curso, false, true, "", "", "", "", "", "", true, "");
         }
 
         public int getAll_InscritosCount(bool NoAsistido, bool Asistido, string nombreAbs, string Nombre, string Ap1, string Ap2, string MailPers, string MailProf, bool NoMostrarInvitados, string Nick)

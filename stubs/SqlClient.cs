@@ -2,7 +2,7 @@
 // It keeps only the members that BeveuMenys_CL calls and hands the work on to SQLite
 // (Microsoft.Data.Sqlite): the connection string's "Data Source" names the database file, its other
 // keys are ignored. Before a command runs, the SQL Server dialect that the library writes is rewritten
-// into SQLite's (shared/GAPS.md T1 to T7, and only that).
+// into SQLite's (shared/GAPS.md T1 to T7, and @@IDENTITY; only that).
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
@@ -178,7 +178,7 @@ namespace System.Data.SqlClient
         }
     }
 
-    /// <summary>What is SQL Server's own in the library's SQL, rewritten into SQLite's (GAPS T1 to T7).</summary>
+    /// <summary>What is SQL Server's own in the library's SQL, rewritten into SQLite's (GAPS T1 to T7, and @@IDENTITY).</summary>
     internal static class SqlServerDialect
     {
         private const string IsoDate = "yyyy-MM-dd HH:mm:ss";
@@ -201,6 +201,8 @@ namespace System.Data.SqlClient
             sql = Regex.Replace(sql, @"INNER JOIN (\w+) INNER JOIN (\w+) ON (\S+ = \S+) ON (\S+ = \S+)", "INNER JOIN $1 ON $4 INNER JOIN $2 ON $3", RegexOptions.IgnoreCase);
             // T6: dates written as text in the current culture -> ISO text
             sql = Regex.Replace(sql, @"'([^']*)'", m => "'" + (Value(m.Groups[1].Value) as string ?? m.Groups[1].Value) + "'");
+            // @@IDENTITY: the last key inserted on this connection
+            sql = Regex.Replace(sql, @"@@IDENTITY", "last_insert_rowid()", RegexOptions.IgnoreCase);
             // T7: DDL
             if (Regex.IsMatch(sql, @"CREATE\s+TABLE", RegexOptions.IgnoreCase))
             {

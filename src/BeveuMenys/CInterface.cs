@@ -128,7 +128,7 @@ public partial class CInterface
                     myCommand.ExecuteNonQuery();
 
 
-                    sSql = "select max(PK_Inscripcion) from Inscripcion";
+                    sSql = "select cast(@@IDENTITY as int)";
 
                     myCommand.CommandText = sSql;
                     SqlDataReader myReader = myCommand.ExecuteReader();
@@ -644,7 +644,7 @@ public partial class CInterface
                 myCommand.ExecuteNonQuery();
                 myCommand.Parameters.Clear();
 
-                sSql = "select max(PK_Noticia) from Noticia";
+                sSql = "select cast(@@IDENTITY as int)";
 
                 myCommand.CommandText = sSql;
                 SqlDataReader myReader = myCommand.ExecuteReader();

@@ -787,7 +787,7 @@ public partial class CInterface
                     }
                 }
 
-                cls_Tabla = "select max(PK_Item) from Item";
+                cls_Tabla = "select cast(@@IDENTITY as int)";
                 mySelect.CommandText = cls_Tabla;
                 SqlDataReader HasData = mySelect.ExecuteReader();
                 try
@@ -865,7 +865,7 @@ public partial class CInterface
                     }
                 }
 
-                cls_Tabla = "select max(PK_Item) from Item";
+                cls_Tabla = "select cast(@@IDENTITY as int)";
                 mySelect.CommandText = cls_Tabla;
                 SqlDataReader HasData = mySelect.ExecuteReader();
                 try

@@ -157,11 +157,11 @@ namespace BeveuMenys_CL
                             {
                                 if (i - numBuits == 0)
                                 {
-                                    newList = newList + "<span class=\"link\" onclick=\"$.beveumenysabs.m_editarabs(" + arrayMenys[i] + ");\">" + abs.m_sNombreAbs.Replace("'", "´").Trim() + "</span>";
+                                    newList = newList + "<span class=\"link\" onclick=\"$.beveumenysabs.m_editarabs(" + arrayMenys[i] + ");\">" + System.Net.WebUtility.HtmlEncode(abs.m_sNombreAbs.Replace("'", "´").Trim()) + "</span>";
                                 }
                                 else
                                 {
-                                    newList = newList + "<br/><span class=\"link\" onclick=\"$.beveumenysabs.m_editarabs(" + arrayMenys[i] + ");\">" + abs.m_sNombreAbs.Replace("'", "´").Trim() + "</span>";
+                                    newList = newList + "<br/><span class=\"link\" onclick=\"$.beveumenysabs.m_editarabs(" + arrayMenys[i] + ");\">" + System.Net.WebUtility.HtmlEncode(abs.m_sNombreAbs.Replace("'", "´").Trim()) + "</span>";
                                 }
                             }
                             else
@@ -175,11 +175,11 @@ namespace BeveuMenys_CL
                             {
                                 if (i - numBuits == 0)
                                 {
-                                    newList = newList + "<span class=\"link\" onclick=\"$.beveumenyscaps.m_editarcap(" + arrayMenys[i] + ");\">" + cap.m_sNombre_Cap.Replace("'", "´").Trim() + "</span>";
+                                    newList = newList + "<span class=\"link\" onclick=\"$.beveumenyscaps.m_editarcap(" + arrayMenys[i] + ");\">" + System.Net.WebUtility.HtmlEncode(cap.m_sNombre_Cap.Replace("'", "´").Trim()) + "</span>";
                                 }
                                 else
                                 {
-                                    newList = newList + "<br/><span class=\"link\" onclick=\"$.beveumenyscaps.m_editarcap(" + arrayMenys[i] + ");\">" + cap.m_sNombre_Cap.Replace("'", "´").Trim() + "</span>";
+                                    newList = newList + "<br/><span class=\"link\" onclick=\"$.beveumenyscaps.m_editarcap(" + arrayMenys[i] + ");\">" + System.Net.WebUtility.HtmlEncode(cap.m_sNombre_Cap.Replace("'", "´").Trim()) + "</span>";
                                 }
                             }
                             else
@@ -193,11 +193,11 @@ namespace BeveuMenys_CL
                             {
                                 if (i - numBuits == 0)
                                 {
-                                    newList = newList + "<span class=\"link\" onclick=\"$.beveumenyscas.m_editarcas(" + arrayMenys[i] + ");\">" + cas.m_sNombre_Cas.Replace("'", "´").Trim() + "</span>";
+                                    newList = newList + "<span class=\"link\" onclick=\"$.beveumenyscas.m_editarcas(" + arrayMenys[i] + ");\">" + System.Net.WebUtility.HtmlEncode(cas.m_sNombre_Cas.Replace("'", "´").Trim()) + "</span>";
                                 }
                                 else
                                 {
-                                    newList = newList + "<br/><span class=\"link\" onclick=\"$.beveumenyscas.m_editarcas(" + arrayMenys[i] + ");\">" + cas.m_sNombre_Cas + "</span>";
+                                    newList = newList + "<br/><span class=\"link\" onclick=\"$.beveumenyscas.m_editarcas(" + arrayMenys[i] + ");\">" + System.Net.WebUtility.HtmlEncode(cas.m_sNombre_Cas) + "</span>";
                                 }
                             }
                             else

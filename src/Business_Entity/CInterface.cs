@@ -290,7 +290,7 @@ public partial class CInterface
 				myQuery.ExecuteNonQuery();
 
 				//Obtenir PK_Nou_Registre
-				sQry = "select max(PK_Producto) from Producto";
+				sQry = "select cast(@@IDENTITY as int)";
 				myQuery.CommandText = sQry;
 				SqlDataReader myReader = myQuery.ExecuteReader();
 
@@ -807,6 +807,7 @@ public partial class CInterface
 				{
 					sSelectCommand += " And (estado >0) ";
 				}
+				if (tipoPedido > 0) sSelectCommand += " And (Tipo_Pedido=" + tipoPedido + ") ";
 
 				if (Prof.Trim() != "")
 				{
@@ -899,7 +900,13 @@ public partial class CInterface
 			if (this.Connect())
 			{
 				//Construir consulta
-				string sSelectCommand = "SELECT  count(*) as Num FROM Profesional, Pedido Where Pedido.Fk_Profesional = Profesional.Pk_Profesional and 1=1";
+				string sSelectCommand = "SELECT  count(*) as Num FROM Profesional, Relacion, Pedido Where Pedido.Fk_Profesional = Profesional.Pk_Profesional and 1=1";
+				sSelectCommand += " AND (Relacion.ElementoA=Pedido.FK_Profesional AND Relacion.tipoElementoA='profesional' AND Relacion.tipoElementoB='cap'";
+				sSelectCommand += " OR Relacion.ElementoB=Pedido.FK_Profesional AND Relacion.tipoElementoB='profesional' AND Relacion.tipoElementoA='cap'";
+				sSelectCommand += " OR Relacion.ElementoA=Pedido.FK_Profesional AND Relacion.tipoElementoA='profesional' AND Relacion.tipoElementoB='cas' AND Profesional.listaCaps=''";
+				sSelectCommand += " OR Relacion.ElementoB=Pedido.FK_Profesional AND Relacion.tipoElementoB='profesional' AND Relacion.tipoElementoA='cas' AND Profesional.listaCaps=''";
+				sSelectCommand += " ) And (estado >0) ";
+				if (tipoPedido > 0) sSelectCommand += " And (Tipo_Pedido=" + tipoPedido + ") ";
 
 				//Acotar l'àmbit de la cerca
 				if (Prof.Trim() != "")
@@ -914,7 +921,11 @@ public partial class CInterface
 				}
 				if (nombreAbs.Trim() != "")
 				{
-					sSelectCommand = sSelectCommand + " And PK_Profesional in (Select FK_Profesional from Profesional_Abs where FK_Abs in (Select PK_Abs from Abs where NombreAbs like @Abs))";
+					sSelectCommand = sSelectCommand + "AND (PK_Profesional IN (select ElementoA from Relacion, Cas where tipoElementoA='profesional' AND tipoElementoB='cas' AND ElementoB=PK_Cas AND Nombre_Cas LIKE @Abs)";
+					sSelectCommand = sSelectCommand + "OR PK_Profesional IN (select ElementoA from Relacion, Cap where tipoElementoA='profesional' AND tipoElementoB='cap' AND ElementoB=PK_Cap AND Nombre_Cap LIKE @Abs)";
+					sSelectCommand = sSelectCommand + "OR PK_Profesional IN (select ElementoB from Relacion, Cas where tipoElementoB='profesional' AND tipoElementoA='cas' AND ElementoA=PK_Cas AND Nombre_Cas LIKE @Abs)";
+					sSelectCommand = sSelectCommand + "OR PK_Profesional IN (select ElementoB from Relacion, Cap where tipoElementoB='profesional' AND tipoElementoA='cap' AND ElementoA=PK_Cap AND Nombre_Cap LIKE @Abs)";
+					sSelectCommand += ")";
 				}
 					
 				//Variables per obtenir resultat de la consulta
@@ -1025,13 +1036,14 @@ public partial class CInterface
 			{
 				//Insertar registre
 				string sQry =  "Insert into Pedido (Fecha, FK_Profesional, Referencia, Estado, Tipo_Pedido) " +
-							  "Values('" + System.DateTime.Now.ToString() + "', " + p.m_nFK_Profesional.ToString() +", @Referencia, " + estado + ", " + p.m_nTipo_Pedido.ToString() + " )";
+							  "Values(@Fecha, " + p.m_nFK_Profesional.ToString() +", @Referencia, " + estado + ", " + p.m_nTipo_Pedido.ToString() + " )";
 				SqlCommand myQuery = new SqlCommand(sQry, m_sqlConn);
 				myQuery.Parameters.AddWithValue("@Referencia", p.m_sReferencia.Trim());
+				myQuery.Parameters.AddWithValue("@Fecha", System.DateTime.Now);
 				myQuery.ExecuteNonQuery();
 
 				//Obtenir PK_Nou_Registre
-				sQry = "select max(PK_Pedido) from Pedido";
+				sQry = "select cast(@@IDENTITY as int)";
 				myQuery.CommandText = sQry;
 				SqlDataReader myReader = myQuery.ExecuteReader();
 

@@ -64,15 +64,15 @@ public partial class CInterface
                 sQuery = sQuery + "AND (r1.tipoElementoA = @origen) ";
                 sQuery = sQuery + "AND ((r1.tipoElementoB = @destino) ";
 				//evita que haya 2 CAs de un mismo CAS
-                sQuery = sQuery + "AND (r1.ElementoB != (SELECT r2.ElementoA FROM Relacion as r2 WHERE r2.tipoElementoB = 'abs' AND r2.tipoElementoA = 'profesional' AND r2.ElementoA = r1.ElementoB) ";
-				sQuery = sQuery + "AND r1.ElementoB != (SELECT r2.ElementoB FROM Relacion as r2 WHERE r2.tipoElementoA = 'abs' AND r2.tipoElementoB = 'profesional' AND r2.ElementoB = r1.ElementoB)))) ";
+                sQuery = sQuery + "AND (r1.ElementoB NOT IN (SELECT r2.ElementoA FROM Relacion as r2 WHERE r2.tipoElementoB = 'abs' AND r2.tipoElementoA = 'profesional' AND r2.ElementoA = r1.ElementoB) ";
+				sQuery = sQuery + "AND r1.ElementoB NOT IN (SELECT r2.ElementoB FROM Relacion as r2 WHERE r2.tipoElementoA = 'abs' AND r2.tipoElementoB = 'profesional' AND r2.ElementoB = r1.ElementoB)))) ";
 
                 sQuery = sQuery + "OR ((r1.ElementoB = " + nElementoOrigen + ") ";
                 sQuery = sQuery + "AND (r1.tipoElementoB = @origen) ";
                 sQuery = sQuery + "AND ((r1.tipoElementoA = @destino) ";
 				//evita que haya 2 CAs de un mismo CAS
-                sQuery = sQuery + "AND (r1.ElementoA != (SELECT r2.ElementoA FROM Relacion as r2 WHERE r2.tipoElementoB = 'abs' AND r2.tipoElementoA = 'profesional' AND r2.ElementoA = r1.ElementoA) ";
-				sQuery = sQuery + "AND r1.ElementoA != (SELECT r2.ElementoB FROM Relacion as r2 WHERE r2.tipoElementoA = 'abs' AND r2.tipoElementoB = 'profesional' AND r2.ElementoB = r1.ElementoA))))";
+                sQuery = sQuery + "AND (r1.ElementoA NOT IN (SELECT r2.ElementoA FROM Relacion as r2 WHERE r2.tipoElementoB = 'abs' AND r2.tipoElementoA = 'profesional' AND r2.ElementoA = r1.ElementoA) ";
+				sQuery = sQuery + "AND r1.ElementoA NOT IN (SELECT r2.ElementoB FROM Relacion as r2 WHERE r2.tipoElementoA = 'abs' AND r2.tipoElementoB = 'profesional' AND r2.ElementoB = r1.ElementoA))))";
 
                 SqlCommand myCommand = new SqlCommand(sQuery, this.m_sqlConn);
                 myCommand.Parameters.AddWithValue("@origen", sOrigen ?? "");
@@ -590,13 +590,14 @@ public partial class CInterface
         {
             if (Connect())
             {
-                string myQuery = "Insert into Cap (Alta_Cap,Nombre_Cap) Values('" +
-                 System.DateTime.Now.ToString() + "','" + Nombre.Trim().Replace("'", "´") + "')";
+                string myQuery = "Insert into Cap (Alta_Cap,Nombre_Cap) Values(@Alta_Cap,'" +
+                 Nombre.Trim().Replace("'", "´") + "')";
 
                 SqlCommand myCommand = new SqlCommand(myQuery, this.m_sqlConn);
+                myCommand.Parameters.AddWithValue("@Alta_Cap", System.DateTime.Now);
                 myCommand.ExecuteNonQuery();
 
-                myQuery = "select max(PK_Cap) from Cap";
+                myQuery = "select cast(@@IDENTITY as int)";
                 myCommand.CommandText = myQuery;
                 SqlDataReader myReader = myCommand.ExecuteReader();
                 try
@@ -969,18 +970,19 @@ public partial class CInterface
 
                 _fields = "NombreAlbum, FechaAlbum, Destacado";
 
-                _values = "'" + nombre.Replace("'", "´") + "', '" +
-                    System.DateTime.Now.ToString() + "', 0";
+                _values = "'" + nombre.Replace("'", "´") + "', " +
+                    "@FechaAlbum, 0";
 
 
                 string myQuery;
                 myQuery = "Insert into Album (" + _fields + " ) Values(" + _values + ")";
 
                 SqlCommand myCommand = new SqlCommand(myQuery, this.m_sqlConn);
+                myCommand.Parameters.AddWithValue("@FechaAlbum", System.DateTime.Now);
 
                 myCommand.ExecuteNonQuery();
 
-                myQuery = "select max(PK_Album) from Album";
+                myQuery = "select cast(@@IDENTITY as int)";
                 myCommand.CommandText = myQuery;
                 SqlDataReader myReader = myCommand.ExecuteReader();
                 try

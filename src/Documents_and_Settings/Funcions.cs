@@ -142,7 +142,7 @@ public partial class CInterface
                 myCommand.Parameters.AddWithValue("@nombre", nombre.Trim().Replace("'", "´"));
                 myCommand.ExecuteNonQuery();
 
-                cadena = "select max(PK_Tema) from Tema";
+                cadena = "select cast(@@IDENTITY as int)";
 
                 myCommand.CommandText = cadena;
 
@@ -472,7 +472,7 @@ public partial class CInterface
 		        myCommand.Parameters.AddWithValue("@nombre", nombre.Trim().Replace("'", "´"));
 		        myCommand.ExecuteNonQuery();
 
-		        cadena = "select max(PK_Tag) from Tag";
+		        cadena = "select cast(@@IDENTITY as int)";
 
 		        myCommand.CommandText = cadena;
 
@@ -816,7 +816,7 @@ public partial class CInterface
 				myCommand.Parameters.AddWithValue("@comentario", Comentario.Trim().Replace("'", "´"));
 		        myCommand.ExecuteNonQuery();
 		        
-				cadena = "select max(PK_ComentarioForo) from ComentarioForo";
+				cadena = "select cast(@@IDENTITY as int)";
 				
 				myCommand.CommandText = cadena;
 		        

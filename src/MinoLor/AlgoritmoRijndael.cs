@@ -10,7 +10,7 @@ namespace MinoLor.Criptografia
     /// </summary>
     public class AlgoritmoRijndael
     {
-        private static readonly byte[] m_Clave = SHA256.HashData(Encoding.UTF8.GetBytes("BeveuMenys.AlgoritmoRijndael.Clave"));
+        private static readonly byte[] m_Clave = SHA256.HashData(Encoding.UTF8.GetBytes(Environment.GetEnvironmentVariable("BEVEUMENYS_CLAVE") ?? "BeveuMenys.AlgoritmoRijndael.Clave"));
         private static readonly byte[] m_Vector = MD5.HashData(Encoding.UTF8.GetBytes("BeveuMenys.AlgoritmoRijndael.Vector"));
 
         public static string EncriptaDato(string sDato)

@@ -27,6 +27,7 @@ public class AlbumTests : DbTest
         Assert.True(iface.remove_Album(nAlbum));
         Assert.Null(iface.get_Album(nAlbum));
         Assert.Null(iface.getAll_Albums("", false));
+        InDayFirstCulture(() => Assert.Equal(DateTime.Now.Date, iface.get_Album(iface.add_Album("Fira")).m_dFechaAlbum.Date));
     }
 
     [Fact]

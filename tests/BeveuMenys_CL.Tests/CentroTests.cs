@@ -94,8 +94,10 @@ public class CentroTests : DbTest
         Assert.Equal(new List<int> { nA, nB }, AbsIds(iface.getAll_Abss(nB + ";" + nA + ";")));
         Assert.Equal(3, iface.getAll_Abss("").Count);
         int nSolo = iface.add_Abs("Sense dades");
-        Assert.Equal(new List<int> { nC, nA, nB, nSolo }, AbsIds(iface.getAll_Abss(1)));
-        Assert.Equal("ICS", ((CAbs)iface.getAll_Abss(1)[0]).m_sEntidadGestora);
+        Assert.Equal(new List<int> { nC, nA, nB, nSolo }, AbsIds(iface.getAll_Abss(-1)));
+        Assert.Equal(new List<int> { nC }, AbsIds(iface.getAll_Abss(2)));
+        Assert.Equal("ICS", ((CAbs)iface.getAll_Abss(2)[0]).m_sEntidadGestora);
+        Assert.Null(iface.getAll_Abss(1));
     }
 
     [Fact]
@@ -139,6 +141,7 @@ public class CentroTests : DbTest
 
         Assert.True(iface.remove_Cap(nGuell));
         Assert.Null(iface.get_Cap(nGuell, ""));
+        InDayFirstCulture(() => Assert.Equal(DateTime.Now.Date, iface.get_Cap(NewCap(iface, "CAP Olot"), "").m_dtAlta_Cap.Date));
     }
 
     [Fact]

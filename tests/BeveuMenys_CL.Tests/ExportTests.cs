@@ -126,30 +126,45 @@ public class ExportTests : DbTest
         Assert.Equal(2, cas.Count);
         Assert.Equal(new[] { "CAS Girona", "", "", "Girona", "Gironès" }, cas[1].Take(5));
         Assert.Equal("-", cas[1][Array.IndexOf(cas[0], "TIPUS COORDINACIÓ")]);
+        Exec("UPDATE Cas SET TipusCoordinacio=9");
+        cas = Excel(m_iface.getAll_Cas("", "", -1, -1), CInterface.Exportacion.Cas);
+        Assert.Equal("Sessions clíniques a l'equip de l'ABS, Per correu electrònic o telèfon", cas[1][Array.IndexOf(cas[0], "TIPUS COORDINACIÓ")]);
     }
 
     [Fact]
     public void ExportarAcces_ProfesionalesAndCentres()
     {
+        // observations written by the site: over 200 characters with their markup, fewer without it; one over 200 without it
+        Exec("UPDATE Profesional SET Observacions='" + string.Concat(Enumerable.Repeat("<p>L''Anna</p>", 20)) + "' WHERE PK_Profesional=1;" +
+             "UPDATE Profesional SET Observacions='L''" + new string('x', 250) + "' WHERE PK_Profesional=2");
         string sMdb = Access(m_iface.getAll_Profesionales(""), CInterface.Exportacion.Profesional);
         Assert.Equal(new List<string> { "Anna|Puig|Metge|Referent| Girona 1|CAP Güell|CAS Girona|anna@cap.cat", "Pere|Bosch||Responsable||||pere@abs.cat" },
             Column("SELECT NOM || '|' || COGNOM1 || '|' || PROFESSIO || '|' || ROL || '|' || ABS || '|' || CAPS || '|' || CAS || '|' || EMAIL_PERSONAL FROM BASEDADES", sMdb));
+        Assert.Equal(new List<string> { string.Concat(Enumerable.Repeat("L´Anna", 20)), "L´" + new string('x', 198) }, Column("SELECT OBSERVACIONS FROM BASEDADES", sMdb));
+
+        // more than five referents, an inactive one beyond the fifth
+        for (int n = 3; n <= 8; n++)
+        {
+            Exec("INSERT INTO Profesional (Nombre, Apellido_1, Activo) VALUES ('Ref', '" + n + "', " + (n < 8 ? 1 : 0) + ")");
+            m_iface.add_Relacion(n, "profesional", m_nAbs, "abs");
+        }
 
         sMdb = Access(m_iface.getAll_Abss(""), CInterface.Exportacion.Abs);
-        Assert.Equal(new List<string> { "Girona 1|Anna Puig|Metge|ICS" }, Column("SELECT ABS || '|' || REFERENT1 || '|' || PROFESSIO_R1 || '|' || ENTITAT_GESTORA FROM BASEDADES", sMdb));
+        Assert.Equal(new List<string> { "Girona 1|Anna Puig|Metge|ICS|Ref 6" }, Column("SELECT ABS || '|' || REFERENT1 || '|' || PROFESSIO_R1 || '|' || ENTITAT_GESTORA || '|' || REFERENT5 FROM BASEDADES", sMdb));
 
         sMdb = Access(m_iface.getAll_Caps("", "", -1), CInterface.Exportacion.Caps);
         Assert.Equal(new List<string> { "CAP Güell|Anna Puig" }, Column("SELECT CAP || '|' || REFERENT1 FROM BASEDADES", sMdb));
 
+        Exec("UPDATE Cas SET TipusCoordinacio=9");
         sMdb = Access(m_iface.getAll_Cas("", "", -1, -1), CInterface.Exportacion.Cas);
-        Assert.Equal(new List<string> { "CAS Girona|Anna Puig" }, Column("SELECT CAS || '|' || REFERENT1 FROM BASEDADES", sMdb));
+        Assert.Equal(new List<string> { "CAS Girona|Sessions clíniques a l´equip de l´ABS, Per correu electrònic o telèfon|Anna Puig" }, Column("SELECT CAS || '|' || TIPUS_COORDINACIO || '|' || REFERENT1 FROM BASEDADES", sMdb));
     }
 
     [Fact]
     public void ExportarAcces_CursosAndInscripciones()
     {
         string sMdb = Access(m_iface.getAll_Cursos(m_nCurso.ToString()), CInterface.Exportacion.Curso);
-        Assert.Equal(new List<string> { "Prevenció|Girona" }, Column("SELECT TITOL_ACTIVITAT || '|' || LLOC FROM BASEDADES", sMdb));
+        Assert.Equal(new List<string> { "Prevenció|Girona|1" }, Column("SELECT TITOL_ACTIVITAT || '|' || LLOC || '|' || NUMERO_ASSISTENTS FROM BASEDADES", sMdb));
 
         sMdb = Access(m_iface.getAll_Inscritos(m_nCurso, false, false, "", ""), CInterface.Exportacion.Inscripcion);
         Assert.Equal(new List<string> { "Pere|NO", "Anna|SI" }, Column("SELECT NOM || '|' || ASSISTENCIA FROM BASEDADES", sMdb));

@@ -76,7 +76,8 @@ public class InscripcionTests : DbTest
 
         Assert.True(iface.baja_Asistencia(2));
         Assert.False(iface.get_estadoAsistencia(2).m_basistencia);
-        Assert.Equal(1, iface.getAll_InscritosCount(false, false, "", "", "", "", "", "", false, ""));
+        Assert.Equal(2, iface.getAll_InscritosCount(false, false, "", "", "", "", "", "", false, ""));
+        Assert.Equal(1, iface.getAll_InscritosCount(true, false, "", "", "", "", "", "", false, ""));
         Assert.True(iface.alta_Asistencia(2));
         Assert.Equal(1, iface.getAll_InscritosCount());
         Assert.Single(iface.getAll_Inscritos(false, true, "", "pere"));
@@ -110,13 +111,13 @@ public class InscripcionTests : DbTest
         Assert.Equal(new List<int> { 2 }, ProfIds(iface.getAll_Inscritos(10, 1, nCurso, false, false, "", "", "", "", "", "abs.cat", false, "")));
         Assert.Equal(new List<int> { 3 }, ProfIds(iface.getAll_Inscritos(10, 1, nCurso, false, false, "salt", "", "", "", "", "", false, "")));
 
-        Assert.Equal(2, iface.getAll_InscritosCount(nCurso, false, false, "", "", "", "", "", "", false, ""));
-        Assert.Equal(1, iface.getAll_InscritosCount(nCurso, false, false, "", "", "", "", "", "", true, ""));
+        Assert.Equal(3, iface.getAll_InscritosCount(nCurso, false, false, "", "", "", "", "", "", false, ""));
+        Assert.Equal(2, iface.getAll_InscritosCount(nCurso, false, false, "", "", "", "", "", "", true, ""));
         Assert.Equal(1, iface.getAll_InscritosCount(nCurso, false, false, "girona", "", "", "", "", "", false, ""));
         Assert.Equal(1, iface.getAll_InscritosCount(nCurso, false, false, "", "", "", "", "anna@", "", false, ""));
         Assert.Equal(2, iface.getAll_InscritosCount(-1, false, false, "", "", "", "", "cap.cat", "", false, ""));
         Assert.Equal(1, iface.getAll_InscritosCount(-1, true, false, "", "", "", "", "", "", false, ""));
-        Assert.Equal(0, curso.getAll_InscritosCount(true, false, "", "", "", "", "", "", false, ""));
+        Assert.Equal(1, curso.getAll_InscritosCount(true, false, "", "", "", "", "", "", false, ""));
 
         Func<ArrayList, List<int>> inscritos = list => Ids<CInscripcion>(list, i => i.m_nFK_Profesional);
         Assert.Equal(new List<int> { 3 }, inscritos(curso.getAll_Inscritos(true, false, "", "")));

@@ -77,6 +77,7 @@ public class PedidoTests : DbTest
         Assert.True(iface.remove_Pedido(nPedido));
         Assert.Null(iface.get_Pedido(nPedido));
         Assert.False(iface.exist_ProductoInPedidos(nCartell));
+        InDayFirstCulture(() => Assert.Equal(DateTime.Now.Date, iface.get_Pedido(NewPedido(iface, 1, "R-003", 1)).m_dtFecha.Date));
     }
 
     [Fact]
@@ -123,13 +124,24 @@ public class PedidoTests : DbTest
         Assert.Equal(new List<int> { nP1 }, ids(iface.getAll_Pedidos("222", "", -1, 10, 1, 0)));
         Assert.Equal(new List<int> { nP1 }, ids(iface.getAll_Pedidos("", "figueres", -1, 10, 1, 0)));
 
-        Assert.Equal(4, iface.getAll_PedidosCount("", "", -1));
-        Assert.Equal(2, iface.getAll_PedidosCount("bosch", "", -1));
-        Assert.Equal(2, iface.getAll_PedidosCount("", "figue", -1));
-        Assert.Equal(0, iface.getAll_PedidosCount("", "güell", -1));
+        // the count agrees with the listing's rows
+        Assert.Equal(3, iface.getAll_PedidosCount("", "", -1));
+        Assert.Equal(1, iface.getAll_PedidosCount("bosch", "", -1));
+        Assert.Equal(1, iface.getAll_PedidosCount("", "figue", -1));
+        Assert.Equal(2, iface.getAll_PedidosCount("", "güell", -1));
 
         Assert.True(iface.changeEstat(nA1, 3));
         Assert.Equal(3, iface.get_Pedido(nA1).m_nEstado);
         Assert.Equal(new List<int> { nA1 }, ids(iface.getAll_Pedidos("", "", -1, 10, 1, 3)));
+
+        Exec("INSERT INTO TipoPedido (NombreTipo) VALUES ('Urgent')");
+        CPedido urgent = new CPedido();
+        urgent.m_nFK_Profesional = 1;
+        urgent.m_sReferencia = "U";
+        urgent.m_nTipo_Pedido = 2;
+        int nU = iface.add_Pedido(urgent, 1);
+        Assert.Equal(new List<int> { nU }, ids(iface.getAll_Pedidos("", "", 2, 10, 1, 0)));
+        Assert.Equal(1, iface.getAll_PedidosCount("", "", 2));
+        Assert.Equal(3, iface.getAll_PedidosCount("", "", 1));
     }
 }

@@ -24,7 +24,6 @@ public class RelacionTests : DbTest
         Assert.Equal(2, iface.getCount_Relaciones(1, "profesional", "abs"));
         Assert.Equal(1, iface.getCount_Relaciones(nAbs, "abs", "profesional"));
         Assert.Equal(0, iface.getCount_Relaciones(1, "profesional", "cas"));
-        Assert.Equal(0, iface.getCount_Relaciones2(1, "profesional", "abs"));
 
         System.Collections.ArrayList relaciones = iface.getAll_Relaciones(1, "profesional", "abs");
         Assert.Equal(new[] { "profesional>abs", "abs>profesional" }, relaciones.Cast<CRelacion>().Select(r => r.m_stipoElementoA + ">" + r.m_stipoElementoB));
@@ -36,6 +35,11 @@ public class RelacionTests : DbTest
         Assert.True(iface.remove_Relacion(fromAbs.m_nPK_Relacion));
         Assert.False(iface.exist_Relacion(1, "profesional", nAbs, "abs"));
         Assert.Single(iface.getAll_Relaciones(1, "profesional", "abs"));
+
+        // getCount_Relaciones2: the CAS's professionals that are no ABS's referent (1 still is, through ABS 2)
+        iface.add_Relacion(1, "cas", 1, "profesional");
+        iface.add_Relacion(2, "profesional", 1, "cas");
+        Assert.Equal(1, iface.getCount_Relaciones2(1, "cas", "profesional"));
     }
 
     [Fact]
@@ -66,7 +70,7 @@ public class RelacionTests : DbTest
         int nAbs1 = NewAbs(iface, "Girona 1");
         int nAbs2 = NewAbs(iface, "Salt");
         int nCap = NewCap(iface, "CAP Güell");
-        int nCas = NewCas(iface, "CAS Girona");
+        int nCas = NewCas(iface, "CAS Girona & Salt");
         iface.add_Relacion(1, "profesional", nAbs1, "abs");
         iface.add_Relacion(nAbs2, "abs", 1, "profesional");
         iface.add_Relacion(99, "abs", 1, "profesional");
@@ -91,7 +95,7 @@ public class RelacionTests : DbTest
 
         prof.setCentresLists();
         Assert.Equal(sAbs, prof.m_slistaAbs);
-        Assert.Equal("<span class=\"link\" onclick=\"$.beveumenyscaps.m_editarcap(" + nCap + ");\">CAP Güell</span>", prof.m_slistaCaps);
-        Assert.Equal("<span class=\"link\" onclick=\"$.beveumenyscas.m_editarcas(" + nCas + ");\">CAS Girona</span>", prof.m_slistaCas);
+        Assert.Equal("<span class=\"link\" onclick=\"$.beveumenyscaps.m_editarcap(" + nCap + ");\">CAP G&#252;ell</span>", prof.m_slistaCaps);
+        Assert.Equal("<span class=\"link\" onclick=\"$.beveumenyscas.m_editarcas(" + nCas + ");\">CAS Girona &amp; Salt</span>", prof.m_slistaCas);
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Data.SqlClient;
+using System.Globalization;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -80,6 +81,15 @@ public abstract class DbTest
         cas.m_nFK_RegionSanitaria = cas.m_nFK_Comarca = cas.m_nFK_Municipio = 1;
         cas.Save();
         return cas.m_nPK_Cas;
+    }
+
+    /// <summary>Runs the action in a client culture that writes dates day-first with dots, which the server doesn't read as such.</summary>
+    protected static void InDayFirstCulture(Action action)
+    {
+        CultureInfo previous = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { action(); }
+        finally { CultureInfo.CurrentCulture = previous; }
     }
 
     /// <summary>The ids of a list the library returns, in its order; none for null.</summary>

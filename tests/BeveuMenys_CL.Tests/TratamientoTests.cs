@@ -59,11 +59,38 @@ public class TratamientoTests : DbTest
         int nFarmaco = visita.add_Farmaco(nProducto, 2);
         Assert.Equal("Vareniclina", ((CFarmaco_VisitaTratamiento)visita.getAll_Farmacos()[0]).m_sNombre_Producto);
 
+        // another professional's removal leaves the treatment with its visits and drugs
+        Assert.True(iface.remove_Tratamiento(nTrata, 2));
+        Assert.NotNull(trata.get_VisitaTratamiento(nVisita));
+        Assert.Single(visita.getAll_Farmacos());
         Assert.True(iface.remove_Tratamiento(nTrata, 1));
         Assert.Null(iface.get_Tratamiento(nTrata));
         Assert.Null(trata.get_VisitaTratamiento(nVisita));
         Assert.Empty(visita.getAll_Farmacos());
         Assert.Equal(new List<string>(), Column("SELECT PK_Farmaco_VisitaTratamiento FROM Farmaco_VisitaTratamiento WHERE PK_Farmaco_VisitaTratamiento=" + nFarmaco));
+    }
+
+    [Fact]
+    public void Dates_OfTreatmentsAndVisits_AreKeptInADayFirstCulture()
+    {
+        CInterface iface = new CInterface();
+        InDayFirstCulture(() =>
+        {
+            CTratamiento trata = new CTratamiento();
+            trata.m_nFK_Profesional = 1;
+            trata.m_sCodigo_Paciente = "P-002";
+            trata.m_dtDiaD = new DateTime(2026, 3, 1);
+            trata = iface.get_Tratamiento(iface.add_Tratamiento(trata));
+            Assert.Equal(new DateTime(2026, 3, 1), trata.m_dtDiaD);
+            trata.m_dtDiaD = new DateTime(2026, 2, 5);
+            Assert.True(trata.Save());
+            Assert.Equal(new DateTime(2026, 2, 5), iface.get_Tratamiento(trata.m_nPK_Tratamiento).m_dtDiaD);
+
+            CVisita_Tratamiento visita = trata.get_VisitaTratamiento(trata.add_VisitaSeguimiento("2026-04-01"));
+            visita.m_dFecha = new DateTime(2026, 4, 2);
+            Assert.True(visita.Save());
+            Assert.Equal(new DateTime(2026, 4, 2), trata.get_VisitaTratamiento(visita.m_nPK_Visita_Tratamiento).m_dFecha);
+        });
     }
 
     [Fact]
@@ -113,6 +140,9 @@ public class TratamientoTests : DbTest
         visita = trata.get_VisitaTratamiento(nControl2);
         Assert.Equal("Sense fumar", visita.m_sObservaciones);
         Assert.Equal(new DateTime(2026, 4, 16), visita.m_dFecha);
+        visita.m_sObservaciones = "";
+        Assert.True(visita.Save());
+        Assert.Equal("", trata.get_VisitaTratamiento(nControl2).m_sObservaciones);
         Assert.True(trata.exist_Estado(2, false, true));
         Assert.Null(trata.get_VisitaTratamiento(99));
 

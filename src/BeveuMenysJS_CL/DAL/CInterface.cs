@@ -279,6 +279,8 @@ public partial class CInterface
             if (Connect())
             {
                 string sql = "SELECT * FROM Abs as a LEFT JOIN Proveidors as p ON p.PK_Proveidor=a.Fk_Proveidor where 1=1 ";
+                if (nProfesionalId > 0)
+                    sql += " And a.PK_Abs in (Select FK_Abs from Profesional_Abs where FK_Profesional = " + nProfesionalId.ToString() + ")";
 
                 sql += " Order by NombreAbs";
 
@@ -417,7 +419,7 @@ public partial class CInterface
 
                 myCommand.ExecuteNonQuery();
 
-                sql = "select max(PK_Abs) from Abs";
+                sql = "select cast(@@IDENTITY as int)";
                 myCommand.CommandText = sql;
                 SqlDataReader myReader = myCommand.ExecuteReader();
 

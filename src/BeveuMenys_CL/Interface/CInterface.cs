@@ -956,6 +956,8 @@ public partial class CInterface
                             ((Excel.Range)m_Worksheet.Cells[nFila, nColumna]).Value2 = "Reunions amb referent ABS, Per correu electrònic o telèfon";
                         else if (objCAS.m_nTipusCoordinacio == 13)
                             ((Excel.Range)m_Worksheet.Cells[nFila, nColumna]).Value2 = "Sessions clíniques a l'equip de l'ABS, Reunions amb referent ABS, Per correu electrònic o telèfon";
+                        else if (objCAS.m_nTipusCoordinacio == 9)
+                            ((Excel.Range)m_Worksheet.Cells[nFila, nColumna]).Value2 = "Sessions clíniques a l'equip de l'ABS, Per correu electrònic o telèfon";
                         nColumna++;
 
                         nFila++;

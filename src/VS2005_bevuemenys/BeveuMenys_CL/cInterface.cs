@@ -161,8 +161,8 @@ public partial class CInterface
                         
                         if (pro.m_sObservacions!=null )
                         {
-                            if ((pro.m_sObservacions.Length) > 200) sRegistros += ",'" + pro.m_sObservacions.Trim().Replace("&nbsp;", "").Replace("<div>", "").Replace("</div>", "").Replace("<p>", "").Replace("</p>", "").Substring(0, 200).Trim() + "'";
-                            else sRegistros += ",'" + pro.m_sObservacions.Trim().Replace("&nbsp;", "").Replace("<div>", "").Replace("</div>", "").Replace("<p>", "").Replace("</p>", "").Trim() + "'";
+                            if ((pro.m_sObservacions.Trim().Replace("&nbsp;", "").Replace("<div>", "").Replace("</div>", "").Replace("<p>", "").Replace("</p>", "").Length) > 200) sRegistros += ",'" + pro.m_sObservacions.Trim().Replace("&nbsp;", "").Replace("<div>", "").Replace("</div>", "").Replace("<p>", "").Replace("</p>", "").Substring(0, 200).Trim().Replace("'", "´") + "'";
+                            else sRegistros += ",'" + pro.m_sObservacions.Trim().Replace("&nbsp;", "").Replace("<div>", "").Replace("</div>", "").Replace("<p>", "").Replace("</p>", "").Trim().Replace("'", "´") + "'";
                         }
                         else
                         {
@@ -419,7 +419,7 @@ public partial class CInterface
 
 
                                         }
-                                        else
+                                        else if (numRef < 5)
                                         {
                                             sRegistros += ",''";
                                             iContAuxColum++;
@@ -921,7 +921,8 @@ public partial class CInterface
                     else if (cas.m_nTipusCoordinacio == 6) sRegistros += ", '" + "Sessions clíniques a l'equip de l'ABS, Reunions amb referent ABS".Replace("'", "´") + "'"; 
                     else if (cas.m_nTipusCoordinacio == 11) sRegistros += ", '" + "Reunions amb referent ABS, Per correu electrònic o telèfon".Replace("'", "´") + "'"; 
                     else if (cas.m_nTipusCoordinacio == 13) sRegistros += ", '" + "Sessions clíniques a l'equip de l'ABS, Reunions amb referent ABS, Per correu electrònic o telèfon".Replace("'", "´") + "'"; 
-                    
+                    else if (cas.m_nTipusCoordinacio == 9) sRegistros += ", '" + "Sessions clíniques a l'equip de l'ABS, Per correu electrònic o telèfon".Replace("'", "´") + "'"; 
+                    else sRegistros += ", ''";
                     
                 
                     iContAuxColum++;

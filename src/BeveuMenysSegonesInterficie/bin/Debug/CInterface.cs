@@ -194,7 +194,7 @@ public partial class CInterface
             System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
             sqlCommand.Parameters.AddWithValue("@Nombre", Nombre.Trim().Replace("'", "´"));
             sqlCommand.ExecuteNonQuery();
-            string str = "select max(PK_Cas) from Cas";
+            string str = "select cast(@@IDENTITY as int)";
             sqlCommand.Parameters.Clear();
             sqlCommand.CommandText = str;
             System.Data.SqlClient.SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
@@ -358,7 +358,7 @@ public partial class CInterface
                 }
                 this.DisConnect();
             }
-            string cmdText2 = "select max(PK_NewsletterUsr) from NewsletterUsr";
+            string cmdText2 = "select cast(@@IDENTITY as int)";
             sqlCommand.Parameters.Clear();
             sqlCommand.CommandText = cmdText2;
             System.Data.SqlClient.SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();

@@ -61,7 +61,7 @@ public class CTratamiento
                 else
                     values = values + ", Fin=0";
                 if (m_dtDiaD != DateTime.MinValue)
-                    values = values + ", DiaD='" + m_dtDiaD.ToShortDateString() + "'";
+                    values = values + ", DiaD=@DiaD";
                 if (m_sSexo != "")
                     values = values + ", Sexo=@Sexo";
                 
@@ -70,6 +70,8 @@ public class CTratamiento
                 command.Parameters.AddWithValue("@Codigo_Paciente", m_sCodigo_Paciente.Replace("'","´").Trim());
                 if (m_sSexo != "")
                     command.Parameters.AddWithValue("@Sexo", m_sSexo.Trim());
+                if (m_dtDiaD != DateTime.MinValue)
+                    command.Parameters.AddWithValue("@DiaD", m_dtDiaD.Date);
                 command.ExecuteNonQuery();
                 iface.DisConnect(); 
 
@@ -109,7 +111,7 @@ public class CTratamiento
                 command.Parameters.AddWithValue("@Fecha", fecha.Trim());
                 command.ExecuteNonQuery();
 
-                sqlcmd = "select max(PK_Visita_Tratamiento) from Visita_Tratamiento";                
+                sqlcmd = "select cast(@@IDENTITY as int)";                
                 command.Parameters.Clear();
                 command.CommandText = sqlcmd;
                 SqlDataReader myReader = command.ExecuteReader();
@@ -159,7 +161,7 @@ public class CTratamiento
                 command.Parameters.AddWithValue("@Fecha", fecha.Trim());
                 command.ExecuteNonQuery();
 
-                sqlcmd = "select max(PK_Visita_Tratamiento) from Visita_Tratamiento";
+                sqlcmd = "select cast(@@IDENTITY as int)";
                 command.Parameters.Clear();
                 command.CommandText = sqlcmd;
                 SqlDataReader myReader = command.ExecuteReader();

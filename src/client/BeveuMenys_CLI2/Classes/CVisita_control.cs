@@ -31,12 +31,15 @@ public class CVisita_Tratamiento
                     values = values + ", Recaida=1";
                 else
                     values = values + ", Recaida=0";
-                values = values + ", Fecha='" + m_dFecha.ToShortDateString()+ "'";
+                values = values + ", Fecha=@Fecha";
                 if (m_sObservaciones.Trim() != "")
                     values = values + ", Observaciones=@Observaciones";
+                else
+                    values = values + ", Observaciones=NULL";
 
                 string sqlcmd = "Update Visita_Tratamiento set " + values + " Where PK_Visita_Tratamiento=" + this.m_nPK_Visita_Tratamiento.ToString();
                 SqlCommand command = new SqlCommand(sqlcmd, iface.m_sqlConn);
+                command.Parameters.AddWithValue("@Fecha", m_dFecha.Date);
                 if (m_sObservaciones.Trim() != "")
                     command.Parameters.AddWithValue("@Observaciones", m_sObservaciones.Trim().Replace("'","´"));
                 command.ExecuteNonQuery();
@@ -75,7 +78,7 @@ public class CVisita_Tratamiento
                 SqlCommand command = new SqlCommand(sqlcmd, iface.m_sqlConn);
                 command.ExecuteNonQuery();
 
-                sqlcmd = "select max(PK_Farmaco_VisitaTratamiento) from Farmaco_VisitaTratamiento";
+                sqlcmd = "select cast(@@IDENTITY as int)";
                 command.CommandText = sqlcmd;
                 SqlDataReader myReader = command.ExecuteReader();
                 try
