@@ -172,5 +172,10 @@ public class TratamientoTests : DbTest
 
         visita.remove_Farmaco(nF1);
         Assert.Equal(new[] { nF2 }, visita.getAll_Farmacos().Cast<CFarmaco_VisitaTratamiento>().Select(f => f.m_nPK_Farmaco_VisitaTratamiento));
+
+        // another treatment's removal of this visit leaves it with its drugs
+        CTratamiento other = iface.get_Tratamiento(NewTratamiento(iface, 2, "B-2", "D", 40, 5));
+        Assert.True(other.remove_Visita(visita.m_nPK_Visita_Tratamiento));
+        Assert.Single(visita.getAll_Farmacos());
     }
 }

@@ -348,7 +348,7 @@ public class CTratamiento
                 string sqlcmd = "";
 
                 //Borramos los farmacos.
-                sqlcmd = "DELETE FROM Farmaco_VisitaTratamiento where FK_Visita_Tratamiento=" + nVisitaId.ToString();
+                sqlcmd = "DELETE FROM Farmaco_VisitaTratamiento where FK_Visita_Tratamiento in (select PK_Visita_Tratamiento from Visita_Tratamiento where PK_Visita_Tratamiento=" + nVisitaId.ToString() + " And FK_Tratamiento=" + m_nPK_Tratamiento.ToString() + ")";
                 SqlCommand command = new SqlCommand(sqlcmd, iface.m_sqlConn);
                 command.ExecuteNonQuery();
 
