@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
+using System.Data.SqlClient;
 
 public partial class CInterface
 {
-    public System.Collections.ArrayList getAll_Cas(
+    public ArrayList getAll_Cas(
       string nombreCas,
       string profesional,
       int nIdMunicipi,
@@ -11,120 +13,119 @@ public partial class CInterface
         try
         {
             if (!this.Connect())
-                return (System.Collections.ArrayList)null;
+                return null;
             string cmdText = "SELECT * FROM Cas as a, Comarca as c, Municipio as m, RegionSanitaria as r Where ";
-            string str1 = cmdText + " m.PK_Municipio=a.FK_Municipio And c.PK_Comarca=a.FK_Comarca";
-            string cmdText1 = str1 + " And r.PK_RegionSanitaria=a.FK_RegionSanitaria";
+            cmdText += " m.PK_Municipio=a.FK_Municipio And c.PK_Comarca=a.FK_Comarca";
+            cmdText += " And r.PK_RegionSanitaria=a.FK_RegionSanitaria";
             if (nombreCas != "")
-                cmdText1 = cmdText1 + " and Nombre_Cas LIKE @nombreCas";
+                cmdText += " and Nombre_Cas LIKE @nombreCas";
             if (nIdMunicipi > 0)
-                cmdText1 = cmdText1 + " and PK_Municipio =" + nIdMunicipi.ToString();
+                cmdText += " and PK_Municipio =" + nIdMunicipi.ToString();
             if (nIdRegioSanitaria > 0)
-                cmdText1 = cmdText1 + " and PK_RegionSanitaria =" + nIdRegioSanitaria.ToString();
+                cmdText += " and PK_RegionSanitaria =" + nIdRegioSanitaria.ToString();
             if (profesional.Trim() != "")
-                cmdText1 = cmdText1 + " And PK_Cas in (Select FK_Cas from Profesional_Cas where FK_Profesional in (Select PK_Profesional from Profesional where Nombre like @profesional Or Apellido_1 like @profesional Or Apellido_2 like @profesional))";
-            string str2 = cmdText1 + " Order by Nombre_Cas";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(str2, this.m_sqlConn);
+                cmdText += " And PK_Cas in (Select FK_Cas from Profesional_Cas where FK_Profesional in (Select PK_Profesional from Profesional where Nombre like @profesional Or Apellido_1 like @profesional Or Apellido_2 like @profesional))";
+            cmdText += " Order by Nombre_Cas";
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
             if (nombreCas != "")
                 sqlCommand.Parameters.AddWithValue("@nombreCas", "%" + nombreCas.ToString() + "%");
             if (profesional.Trim() != "")
                 sqlCommand.Parameters.AddWithValue("@profesional", "%" + profesional.Trim() + "%");
-            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
-            System.Collections.ArrayList all_Cas = new System.Collections.ArrayList();
+            SqlDataReader myReader = sqlCommand.ExecuteReader();
+            ArrayList all_Cas = new ArrayList();
             while (myReader.Read())
             {
                 CCas objCas = this.getObj_Cas(myReader);
                 objCas.m_CComarca = this.getObj_Comarca(myReader);
                 objCas.m_CMunicipio = this.getObj_Municipio(myReader);
                 objCas.m_CRegionSanitaria = this.getObj_RegionSanitaria(myReader);
-                all_Cas.Add((object)objCas);
+                all_Cas.Add(objCas);
             }
             myReader.Close();
             this.DisConnect();
-            return all_Cas.Count > 0 ? all_Cas : (System.Collections.ArrayList)null;
+            return all_Cas.Count > 0 ? all_Cas : null;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
-            return (System.Collections.ArrayList)null;
+            return null;
         }
     }
 
-    public System.Collections.ArrayList getAll_Cas(string arrayItems)
+    public ArrayList getAll_Cas(string arrayItems)
     {
         try
         {
             if (!this.Connect())
-                return (System.Collections.ArrayList)null;
+                return null;
             string cmdText = "SELECT * FROM Cas as a, Comarca as c, Municipio as m, RegionSanitaria as r Where ";
-            string str1 = cmdText + " m.PK_Municipio=a.FK_Municipio And c.PK_Comarca=a.FK_Comarca";
-            string cmdText1 = str1 + " And r.PK_RegionSanitaria=a.FK_RegionSanitaria";
-            System.Collections.ArrayList pkValues = new System.Collections.ArrayList();
+            cmdText += " m.PK_Municipio=a.FK_Municipio And c.PK_Comarca=a.FK_Comarca";
+            cmdText += " And r.PK_RegionSanitaria=a.FK_RegionSanitaria";
+            ArrayList pkValues = new ArrayList();
             if (arrayItems.Trim() != "")
             {
-                string cmdText2 = cmdText1 + " And (1=2 ";
-                char[] chArray = new char[1] { ';' };
-                foreach (string str2 in arrayItems.Split(chArray))
+                cmdText += " And (1=2 ";
+                foreach (string sItem in arrayItems.Split(';'))
                 {
-                    if (str2 != "")
+                    if (sItem != "")
                     {
-                        cmdText2 = cmdText2 + " Or PK_Cas=@pk" + pkValues.Count.ToString();
-                        pkValues.Add((object)str2);
+                        cmdText += " Or PK_Cas=@pk" + pkValues.Count.ToString();
+                        pkValues.Add(sItem);
                     }
                 }
-                cmdText1 = cmdText2 + ")";
+                cmdText += ")";
             }
-            string cmdText3 = cmdText1 + " Order by Nombre_Cas";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText3, this.m_sqlConn);
+            cmdText += " Order by Nombre_Cas";
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
             for (int i = 0; i < pkValues.Count; i++)
                 sqlCommand.Parameters.AddWithValue("@pk" + i.ToString(), pkValues[i]);
-            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
-            System.Collections.ArrayList all_Cas = new System.Collections.ArrayList();
+            SqlDataReader myReader = sqlCommand.ExecuteReader();
+            ArrayList all_Cas = new ArrayList();
             while (myReader.Read())
             {
                 CCas objCas = this.getObj_Cas(myReader);
                 objCas.m_CComarca = this.getObj_Comarca(myReader);
                 objCas.m_CMunicipio = this.getObj_Municipio(myReader);
                 objCas.m_CRegionSanitaria = this.getObj_RegionSanitaria(myReader);
-                all_Cas.Add((object)objCas);
+                all_Cas.Add(objCas);
             }
             myReader.Close();
             this.DisConnect();
-            return all_Cas.Count > 0 ? all_Cas : (System.Collections.ArrayList)null;
+            return all_Cas.Count > 0 ? all_Cas : null;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
-            return (System.Collections.ArrayList)null;
+            return null;
         }
     }
 
-    public System.Collections.ArrayList getAll_Cas(int nIdProfesional)
+    public ArrayList getAll_Cas(int nIdProfesional)
     {
         try
         {
             if (!this.Connect())
-                return (System.Collections.ArrayList)null;
+                return null;
             string cmdText = "SELECT * FROM Cas where 1=1 ";
             if (nIdProfesional > 0)
                 cmdText = cmdText + " And PK_Cas in (Select FK_Cas from Profesional_Cas where FK_Profesional = " + nIdProfesional.ToString() + ")";
-            string str = cmdText + " Order by Nombre_Cas";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(str, this.m_sqlConn);
-            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
-            System.Collections.ArrayList all_Cas = new System.Collections.ArrayList();
+            cmdText += " Order by Nombre_Cas";
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
+            SqlDataReader myReader = sqlCommand.ExecuteReader();
+            ArrayList all_Cas = new ArrayList();
             while (myReader.Read())
             {
                 CCas objCas = this.getObj_Cas(myReader);
-                all_Cas.Add((object)objCas);
+                all_Cas.Add(objCas);
             }
             myReader.Close();
             this.DisConnect();
-            return all_Cas.Count > 0 ? all_Cas : (System.Collections.ArrayList)null;
+            return all_Cas.Count > 0 ? all_Cas : null;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
-            return (System.Collections.ArrayList)null;
+            return null;
         }
     }
 
@@ -133,18 +134,18 @@ public partial class CInterface
         try
         {
             if (!this.Connect())
-                return (CCas)null;
+                return null;
             string cmdText = "SELECT * FROM Cas as a, Comarca as c, Municipio as m, RegionSanitaria as r Where ";
-            string str1 = cmdText + " m.PK_Municipio=a.FK_Municipio And c.PK_Comarca=a.FK_Comarca";
-            string str2 = str1 + " And r.PK_RegionSanitaria=a.FK_RegionSanitaria";
+            cmdText += " m.PK_Municipio=a.FK_Municipio And c.PK_Comarca=a.FK_Comarca";
+            cmdText += " And r.PK_RegionSanitaria=a.FK_RegionSanitaria";
             if (nCasId > 0)
-                str2 = str2 + " And PK_Cas=" + nCasId.ToString();
+                cmdText += " And PK_Cas=" + nCasId.ToString();
             if (sNombre != "")
-                str2 = str2 + " And Nombre_Cas LIKE @sNombre";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(str2, this.m_sqlConn);
+                cmdText += " And Nombre_Cas LIKE @sNombre";
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
             if (sNombre != "")
                 sqlCommand.Parameters.AddWithValue("@sNombre", "%" + sNombre.ToString() + "%");
-            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
+            SqlDataReader myReader = sqlCommand.ExecuteReader();
             if (myReader.Read())
             {
                 CCas objCas = this.getObj_Cas(myReader);
@@ -157,12 +158,12 @@ public partial class CInterface
             }
             myReader.Close();
             this.DisConnect();
-            return (CCas)null;
+            return null;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
-            return (CCas)null;
+            return null;
         }
     }
 
@@ -173,11 +174,11 @@ public partial class CInterface
             if (!this.Connect())
                 return false;
             string cmdText = "DELETE FROM Cas WHERE PK_Cas=" + nCasId.ToString();
-            new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn).ExecuteNonQuery();
+            new SqlCommand(cmdText, this.m_sqlConn).ExecuteNonQuery();
             this.DisConnect();
             return true;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
             return false;
@@ -191,37 +192,36 @@ public partial class CInterface
             if (!this.Connect())
                 return -1;
             string cmdText = "Insert into Cas (Fecha,Nombre_Cas) Values('" + DateTime.Now.ToString() + "',@Nombre)";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
             sqlCommand.Parameters.AddWithValue("@Nombre", Nombre.Trim().Replace("'", "´"));
             sqlCommand.ExecuteNonQuery();
-            string str = "select cast(@@IDENTITY as int)";
             sqlCommand.Parameters.Clear();
-            sqlCommand.CommandText = str;
-            System.Data.SqlClient.SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
+            sqlCommand.CommandText = "select cast(@@IDENTITY as int)";
+            SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
             try
             {
-                int num = 0;
+                int nId = 0;
                 while (sqlDataReader.Read())
                     if (!sqlDataReader.IsDBNull(0))
-                        num = sqlDataReader.GetInt32(0);
+                        nId = sqlDataReader.GetInt32(0);
                 sqlDataReader.Close();
                 this.DisConnect();
-                return num;
+                return nId;
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 sqlDataReader.Close();
                 this.DisConnect();
                 return -2;
             }
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             return -1;
         }
     }
 
-    private CNewsletterUsr getObj_NewsletterUsr(System.Data.SqlClient.SqlDataReader myReader)
+    private CNewsletterUsr getObj_NewsletterUsr(SqlDataReader myReader)
     {
         CNewsletterUsr newsletterUsr = new CNewsletterUsr();
         newsletterUsr.m_nPK_NewsletterUsr = myReader.GetInt32(myReader.GetOrdinal("PK_NewsletterUsr"));
@@ -249,49 +249,49 @@ public partial class CInterface
         try
         {
             if (!this.Connect())
-                return (CNewsletterUsr)null;
+                return null;
             string cmdText = "SELECT * FROM NewsletterUsr Where PK_NewsletterUsr=" + nNewsletterUsrId.ToString();
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
-            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
+            SqlDataReader myReader = sqlCommand.ExecuteReader();
             if (!myReader.Read())
             {
                 myReader.Close();
                 this.DisConnect();
-                return (CNewsletterUsr)null;
+                return null;
             }
             CNewsletterUsr objNewsletter = this.getObj_NewsletterUsr(myReader);
             myReader.Close();
             this.DisConnect();
             return objNewsletter;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
-            return (CNewsletterUsr)null;
+            return null;
         }
     }
 
-    public System.Collections.ArrayList getAll_NewsletterUsrs()
+    public ArrayList getAll_NewsletterUsrs()
     {
         try
         {
             if (!this.Connect())
-                return (System.Collections.ArrayList)null;
+                return null;
             string cmdText = "SELECT * FROM NewsletterUsr Where 1=1";
-            string str = cmdText + " Order by Alta desc";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(str, this.m_sqlConn);
-            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
-            System.Collections.ArrayList newsletterUsrs = new System.Collections.ArrayList();
+            cmdText += " Order by Alta desc";
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
+            SqlDataReader myReader = sqlCommand.ExecuteReader();
+            ArrayList newsletterUsrs = new ArrayList();
             while (myReader.Read())
-                newsletterUsrs.Add((object)this.getObj_NewsletterUsr(myReader));
+                newsletterUsrs.Add(this.getObj_NewsletterUsr(myReader));
             myReader.Close();
             this.DisConnect();
-            return newsletterUsrs.Count > 0 ? newsletterUsrs : (System.Collections.ArrayList)null;
+            return newsletterUsrs.Count > 0 ? newsletterUsrs : null;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
-            return (System.Collections.ArrayList)null;
+            return null;
         }
     }
 
@@ -302,10 +302,10 @@ public partial class CInterface
             if (!this.Connect())
                 return;
             string cmdText = "DELETE FROM NewsletterUsr where PK_NewsletterUsr = " + nNewsletterUsrId.ToString();
-            new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn).ExecuteNonQuery();
+            new SqlCommand(cmdText, this.m_sqlConn).ExecuteNonQuery();
             this.DisConnect();
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
         }
@@ -318,12 +318,12 @@ public partial class CInterface
             if (!this.Connect())
                 return;
             string cmdText = "DELETE FROM NewsletterUsr where Email = @Email";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
             sqlCommand.Parameters.AddWithValue("@Email", sEmail.ToString());
             sqlCommand.ExecuteNonQuery();
             this.DisConnect();
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
         }
@@ -335,45 +335,41 @@ public partial class CInterface
         {
             if (!this.Connect())
                 return -1;
-            string str1 = "Nombre, Alta";
-            string str2 = "@Nombre, '" + DateTime.Now.ToString() + "'";
-            string cmdText1 = "Insert into NewsletterUsr (" + str1 + " ) Values(" + str2 + ")";
-            string sNombreValue = nombre.ToString().Replace("'", "´");
-            System.Data.SqlClient.SqlTransaction transaction = this.m_sqlConn.BeginTransaction();
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText1, this.m_sqlConn);
+            string cmdText = "Insert into NewsletterUsr (Nombre, Alta ) Values(@Nombre, '" + DateTime.Now.ToString() + "')";
+            SqlTransaction transaction = this.m_sqlConn.BeginTransaction();
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
             sqlCommand.Transaction = transaction;
-            sqlCommand.Parameters.AddWithValue("@Nombre", sNombreValue);
+            sqlCommand.Parameters.AddWithValue("@Nombre", nombre.ToString().Replace("'", "´"));
             try
             {
                 sqlCommand.ExecuteNonQuery();
             }
-            catch (System.Exception ex1)
+            catch (Exception ex1)
             {
                 try
                 {
                     transaction.Rollback();
                 }
-                catch (System.Exception ex2)
+                catch (Exception ex2)
                 {
                 }
                 this.DisConnect();
             }
-            string cmdText2 = "select cast(@@IDENTITY as int)";
             sqlCommand.Parameters.Clear();
-            sqlCommand.CommandText = cmdText2;
-            System.Data.SqlClient.SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
+            sqlCommand.CommandText = "select cast(@@IDENTITY as int)";
+            SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
             try
             {
-                int num = 0;
+                int nId = 0;
                 while (sqlDataReader.Read())
                     if (!sqlDataReader.IsDBNull(0))
-                        num = sqlDataReader.GetInt32(0);
+                        nId = sqlDataReader.GetInt32(0);
                 sqlDataReader.Close();
                 transaction.Commit();
                 this.DisConnect();
-                return num;
+                return nId;
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 sqlDataReader.Close();
                 transaction.Rollback();
@@ -381,7 +377,7 @@ public partial class CInterface
                 return -1;
             }
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
             return -1;
@@ -394,10 +390,10 @@ public partial class CInterface
         {
             if (!this.Connect())
                 return false;
-            string str1 = "UPDATE NewsletterUsr SET" + " Nombre=@Nombre," + " Email=@Email," + " Nif=@Nif," + " Telefon=@Telefon," + " Nacido='" + user.m_dtNacido.ToShortDateString() + "'," + " Alta='" + user.m_dtAlta.ToShortDateString() + "',";
-            string str2 = !user.m_bHombre ? str1 + " Hombre=0," : str1 + " Hombre=1,";
-            string str3 = (!user.m_bProfesionalSanitario ? str2 + " ProfesionalSanitario=0" : str2 + " ProfesionalSanitario=1") + " WHERE PK_NewsletterUsr=" + (object)user.m_nPK_NewsletterUsr;
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(str3, this.m_sqlConn);
+            string cmdText = "UPDATE NewsletterUsr SET Nombre=@Nombre, Email=@Email, Nif=@Nif, Telefon=@Telefon, Nacido='" + user.m_dtNacido.ToShortDateString() + "', Alta='" + user.m_dtAlta.ToShortDateString() + "',";
+            cmdText += user.m_bHombre ? " Hombre=1," : " Hombre=0,";
+            cmdText += (user.m_bProfesionalSanitario ? " ProfesionalSanitario=1" : " ProfesionalSanitario=0") + " WHERE PK_NewsletterUsr=" + user.m_nPK_NewsletterUsr;
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
             sqlCommand.Parameters.AddWithValue("@Nombre", user.m_sNombre.Trim());
             sqlCommand.Parameters.AddWithValue("@Email", user.m_sEmail.Trim());
             sqlCommand.Parameters.AddWithValue("@Nif", user.m_sNif.Trim());
@@ -406,7 +402,7 @@ public partial class CInterface
             this.DisConnect();
             return true;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
             return false;
@@ -420,24 +416,23 @@ public partial class CInterface
             if (!this.Connect())
                 return "";
             string cmdText = "Select Email From NewsletterUsr";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
-            System.Data.SqlClient.SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
-            System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
-            string str1 = "";
-            string str2 = "";
-            int num = 0;
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
+            SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
+            string sMails = "";
+            string sEmail = "";
+            int nMails = 0;
             while (sqlDataReader.Read())
             {
                 if (!sqlDataReader.IsDBNull(sqlDataReader.GetOrdinal("Email")))
-                    str2 = sqlDataReader.GetString(sqlDataReader.GetOrdinal("Email"));
-                str1 = num != 0 ? str1 + ";" + str2 : str1 + str2;
-                ++num;
+                    sEmail = sqlDataReader.GetString(sqlDataReader.GetOrdinal("Email"));
+                sMails = nMails != 0 ? sMails + ";" + sEmail : sMails + sEmail;
+                ++nMails;
             }
             sqlDataReader.Close();
             this.DisConnect();
-            return str1;
+            return sMails;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
             return "";
@@ -449,11 +444,11 @@ public partial class CInterface
         try
         {
             if (!this.Connect())
-                return (CNewsletterUsr)null;
+                return null;
             string cmdText = "Select * From NewsletterUsr where Email = @Email";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
-            sqlCommand.Parameters.AddWithValue("@Email", (object)email ?? (object)DBNull.Value);
-            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
+            sqlCommand.Parameters.AddWithValue("@Email", (object)email ?? DBNull.Value);
+            SqlDataReader myReader = sqlCommand.ExecuteReader();
             CNewsletterUsr newsletterUser = new CNewsletterUsr();
             while (myReader.Read())
             {
@@ -463,15 +458,15 @@ public partial class CInterface
             this.DisConnect();
             return newsletterUser;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
-            return (CNewsletterUsr)null;
+            return null;
         }
     }
 
     public CProfesional getObj_Profesional(
-      System.Data.SqlClient.SqlDataReader myReader)
+      SqlDataReader myReader)
     {
         CProfesional objProfesional = new CProfesional();
         objProfesional.m_nPK_Profesional = myReader.GetInt32(myReader.GetOrdinal("PK_Profesional"));
@@ -535,7 +530,7 @@ public partial class CInterface
         try
         {
             if (!this.Connect())
-                return (CProfesional)null;
+                return null;
             string cmdText = "Select * From Profesional Where 1=1";
             if (nProfesionalId > 0)
                 cmdText = cmdText + " And PK_Profesional=" + nProfesionalId.ToString();
@@ -543,21 +538,21 @@ public partial class CInterface
                 cmdText = cmdText + " And Usuario=@Usuario";
             if (sPw.Trim() != "")
                 cmdText = cmdText + " And Pw=@Pw";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
             sqlCommand.Parameters.AddWithValue("@Usuario", sUsuario.Trim());
             sqlCommand.Parameters.AddWithValue("@Pw", MinoLor.Criptografia.AlgoritmoRijndael.EncriptaDato(sPw.Trim()));
-            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
-            CProfesional objProfesional = (CProfesional)null;
+            SqlDataReader myReader = sqlCommand.ExecuteReader();
+            CProfesional objProfesional = null;
             if (myReader.Read())
                 objProfesional = this.getObj_Profesional(myReader);
             myReader.Close();
             this.DisConnect();
             return objProfesional;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
-            return (CProfesional)null;
+            return null;
         }
     }
 
@@ -566,11 +561,11 @@ public partial class CInterface
         try
         {
             if (!this.Connect())
-                return (CAcceso_Profesional)null;
+                return null;
             string cmdText = "Select * From Acceso_Profesional Where FK_Profesional=" + nProfesionalId.ToString() + " Order by Fecha desc, PK_Acceso_Profesional desc";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
-            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
-            CAcceso_Profesional objAcceso = (CAcceso_Profesional)null;
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
+            SqlDataReader myReader = sqlCommand.ExecuteReader();
+            CAcceso_Profesional objAcceso = null;
             if (myReader.Read())
             {
                 objAcceso = new CAcceso_Profesional();
@@ -589,10 +584,10 @@ public partial class CInterface
             this.DisConnect();
             return objAcceso;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
-            return (CAcceso_Profesional)null;
+            return null;
         }
     }
 
@@ -603,8 +598,8 @@ public partial class CInterface
             if (!this.Connect())
                 return -1;
             string cmdText = "Select count(*) as Num From Acceso_Profesional Where FK_Profesional=" + nProfesionalId.ToString();
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
-            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
+            SqlDataReader myReader = sqlCommand.ExecuteReader();
             int nAccesos = 0;
             if (myReader.Read())
                 nAccesos = myReader.GetInt32(myReader.GetOrdinal("Num"));
@@ -612,7 +607,7 @@ public partial class CInterface
             this.DisConnect();
             return nAccesos;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
             return -1;
@@ -626,23 +621,22 @@ public partial class CInterface
             if (!this.Connect())
                 return "";
             string cmdText = "select * from Relacion";
-            object obj = (object)(cmdText + " Where\t((ElementoA = " + (object)PK_Profesional + " AND tipoElementoA = 'profesional' AND tipoElementoB = 'abs')");
-            string cmdText1 = obj + " OR\t(ElementoB = " + (object)PK_Profesional + " AND tipoElementoB = 'profesional' AND tipoElementoA = 'abs'))";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText1, this.m_sqlConn);
-            System.Data.SqlClient.SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
-            System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
-            string str = "";
+            cmdText += " Where\t((ElementoA = " + PK_Profesional + " AND tipoElementoA = 'profesional' AND tipoElementoB = 'abs')";
+            cmdText += " OR\t(ElementoB = " + PK_Profesional + " AND tipoElementoB = 'profesional' AND tipoElementoA = 'abs'))";
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
+            SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
+            string lista = "";
             while (sqlDataReader.Read())
             {
-                if (str != "")
-                    str += "-";
-                str = !(sqlDataReader.GetString(sqlDataReader.GetOrdinal("tipoElementoA")) == "abs") ? str + sqlDataReader.GetInt32(sqlDataReader.GetOrdinal("ElementoB")).ToString() : str + sqlDataReader.GetInt32(sqlDataReader.GetOrdinal("ElementoA")).ToString();
+                if (lista != "")
+                    lista += "-";
+                lista += sqlDataReader.GetString(sqlDataReader.GetOrdinal("tipoElementoA")) == "abs" ? sqlDataReader.GetInt32(sqlDataReader.GetOrdinal("ElementoA")).ToString() : sqlDataReader.GetInt32(sqlDataReader.GetOrdinal("ElementoB")).ToString();
             }
             sqlDataReader.Close();
             this.DisConnect();
-            return str;
+            return lista;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
             return "";
@@ -656,23 +650,22 @@ public partial class CInterface
             if (!this.Connect())
                 return "";
             string cmdText = "select * from Relacion";
-            object obj = (object)(cmdText + " Where\t((ElementoA = " + (object)PK_Profesional + " AND tipoElementoA = 'profesional' AND tipoElementoB = 'cap')");
-            string cmdText1 = obj + " OR\t(ElementoB = " + (object)PK_Profesional + " AND tipoElementoB = 'profesional' AND tipoElementoA = 'cap'))";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText1, this.m_sqlConn);
-            System.Data.SqlClient.SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
-            System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
-            string str = "";
+            cmdText += " Where\t((ElementoA = " + PK_Profesional + " AND tipoElementoA = 'profesional' AND tipoElementoB = 'cap')";
+            cmdText += " OR\t(ElementoB = " + PK_Profesional + " AND tipoElementoB = 'profesional' AND tipoElementoA = 'cap'))";
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
+            SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
+            string lista = "";
             while (sqlDataReader.Read())
             {
-                if (str != "")
-                    str += "-";
-                str = !(sqlDataReader.GetString(sqlDataReader.GetOrdinal("tipoElementoA")) == "cap") ? str + sqlDataReader.GetInt32(sqlDataReader.GetOrdinal("ElementoB")).ToString() : str + sqlDataReader.GetInt32(sqlDataReader.GetOrdinal("ElementoA")).ToString();
+                if (lista != "")
+                    lista += "-";
+                lista += sqlDataReader.GetString(sqlDataReader.GetOrdinal("tipoElementoA")) == "cap" ? sqlDataReader.GetInt32(sqlDataReader.GetOrdinal("ElementoA")).ToString() : sqlDataReader.GetInt32(sqlDataReader.GetOrdinal("ElementoB")).ToString();
             }
             sqlDataReader.Close();
             this.DisConnect();
-            return str;
+            return lista;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
             return "";
@@ -686,23 +679,22 @@ public partial class CInterface
             if (!this.Connect())
                 return "";
             string cmdText = "select * from Relacion";
-            object obj = (object)(cmdText + " Where\t((ElementoA = " + (object)PK_Profesional + " AND tipoElementoA = 'profesional' AND tipoElementoB = 'cas')");
-            string cmdText1 = obj + " OR\t(ElementoB = " + (object)PK_Profesional + " AND tipoElementoB = 'profesional' AND tipoElementoA = 'cas'))";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText1, this.m_sqlConn);
-            System.Data.SqlClient.SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
-            System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
-            string str = "";
+            cmdText += " Where\t((ElementoA = " + PK_Profesional + " AND tipoElementoA = 'profesional' AND tipoElementoB = 'cas')";
+            cmdText += " OR\t(ElementoB = " + PK_Profesional + " AND tipoElementoB = 'profesional' AND tipoElementoA = 'cas'))";
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
+            SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
+            string lista = "";
             while (sqlDataReader.Read())
             {
-                if (str != "")
-                    str += "-";
-                str = !(sqlDataReader.GetString(sqlDataReader.GetOrdinal("tipoElementoA")) == "cas") ? str + sqlDataReader.GetInt32(sqlDataReader.GetOrdinal("ElementoB")).ToString() : str + sqlDataReader.GetInt32(sqlDataReader.GetOrdinal("ElementoA")).ToString();
+                if (lista != "")
+                    lista += "-";
+                lista += sqlDataReader.GetString(sqlDataReader.GetOrdinal("tipoElementoA")) == "cas" ? sqlDataReader.GetInt32(sqlDataReader.GetOrdinal("ElementoA")).ToString() : sqlDataReader.GetInt32(sqlDataReader.GetOrdinal("ElementoB")).ToString();
             }
             sqlDataReader.Close();
             this.DisConnect();
-            return str;
+            return lista;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
             return "";
@@ -711,115 +703,114 @@ public partial class CInterface
 
     public static string addHtmlCode(string list, string tipus)
     {
-        CInterface cinterface = new CInterface();
-        string str1 = "";
-        int num = 0;
+        CInterface iface = new CInterface();
+        string newList = "";
+        int numBuits = 0;
         if (list == "")
             return "";
         string[] items = list.Split('-');
         for (int index = 0; index < items.Length; index++)
         {
-            string str2 = items[index];
+            string sId = items[index];
             switch (tipus)
             {
                 case "abs":
-                    CAbs abs = cinterface.get_Abs(Convert.ToInt32(str2), "");
+                    CAbs abs = iface.get_Abs(Convert.ToInt32(sId), "");
                     if (abs != null)
                     {
-                        str1 = index - num != 0 ? str1 + "<br/><span class=\"link\" onclick=\"$.beveumenysabs.m_editarabs(" + str2 + ");\">" + System.Net.WebUtility.HtmlEncode(abs.m_sNombreAbs.Replace("'", "´").Trim()) + "</span>" : str1 + "<span class=\"link\" onclick=\"$.beveumenysabs.m_editarabs(" + str2 + ");\">" + System.Net.WebUtility.HtmlEncode(abs.m_sNombreAbs.Replace("'", "´").Trim()) + "</span>";
+                        newList = index - numBuits != 0 ? newList + "<br/><span class=\"link\" onclick=\"$.beveumenysabs.m_editarabs(" + sId + ");\">" + System.Net.WebUtility.HtmlEncode(abs.m_sNombreAbs.Replace("'", "´").Trim()) + "</span>" : newList + "<span class=\"link\" onclick=\"$.beveumenysabs.m_editarabs(" + sId + ");\">" + System.Net.WebUtility.HtmlEncode(abs.m_sNombreAbs.Replace("'", "´").Trim()) + "</span>";
                         continue;
                     }
-                    ++num;
+                    ++numBuits;
                     continue;
                 case "caps":
-                    CCap cap = cinterface.get_Cap(Convert.ToInt32(str2), "");
+                    CCap cap = iface.get_Cap(Convert.ToInt32(sId), "");
                     if (cap != null)
                     {
-                        str1 = index - num != 0 ? str1 + "<br/><span class=\"link\" onclick=\"$.beveumenyscaps.m_editarcap(" + str2 + ");\">" + System.Net.WebUtility.HtmlEncode(cap.m_sNombre_Cap.Replace("'", "´").Trim()) + "</span>" : str1 + "<span class=\"link\" onclick=\"$.beveumenyscaps.m_editarcap(" + str2 + ");\">" + System.Net.WebUtility.HtmlEncode(cap.m_sNombre_Cap.Replace("'", "´").Trim()) + "</span>";
+                        newList = index - numBuits != 0 ? newList + "<br/><span class=\"link\" onclick=\"$.beveumenyscaps.m_editarcap(" + sId + ");\">" + System.Net.WebUtility.HtmlEncode(cap.m_sNombre_Cap.Replace("'", "´").Trim()) + "</span>" : newList + "<span class=\"link\" onclick=\"$.beveumenyscaps.m_editarcap(" + sId + ");\">" + System.Net.WebUtility.HtmlEncode(cap.m_sNombre_Cap.Replace("'", "´").Trim()) + "</span>";
                         continue;
                     }
-                    ++num;
+                    ++numBuits;
                     continue;
                 case "cas":
-                    CCas cas = cinterface.get_Cas(Convert.ToInt32(str2), "");
+                    CCas cas = iface.get_Cas(Convert.ToInt32(sId), "");
                     if (cas != null)
                     {
-                        str1 = index - num != 0 ? str1 + "<br/><span class=\"link\" onclick=\"$.beveumenyscas.m_editarcas(" + str2 + ");\">" + System.Net.WebUtility.HtmlEncode(cas.m_sNombre_Cas) + "</span>" : str1 + "<span class=\"link\" onclick=\"$.beveumenyscas.m_editarcas(" + str2 + ");\">" + System.Net.WebUtility.HtmlEncode(cas.m_sNombre_Cas.Replace("'", "´").Trim()) + "</span>";
+                        newList = index - numBuits != 0 ? newList + "<br/><span class=\"link\" onclick=\"$.beveumenyscas.m_editarcas(" + sId + ");\">" + System.Net.WebUtility.HtmlEncode(cas.m_sNombre_Cas) + "</span>" : newList + "<span class=\"link\" onclick=\"$.beveumenyscas.m_editarcas(" + sId + ");\">" + System.Net.WebUtility.HtmlEncode(cas.m_sNombre_Cas.Replace("'", "´").Trim()) + "</span>";
                         continue;
                     }
-                    ++num;
+                    ++numBuits;
                     continue;
                 default:
                     continue;
             }
         }
-        return str1;
+        return newList;
     }
 
-    public System.Collections.ArrayList getAll_ProfesionalesEncuestados()
+    public ArrayList getAll_ProfesionalesEncuestados()
     {
         try
         {
             if (this.Connect())
             {
                 string cmdText = "Select * From Profesional Where Encuesta_Realizada=1";
-                System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, this.m_sqlConn);
-                System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
-                System.Collections.ArrayList profesionalesEncuestados = new System.Collections.ArrayList();
+                SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
+                SqlDataReader myReader = sqlCommand.ExecuteReader();
+                ArrayList profesionalesEncuestados = new ArrayList();
                 while (myReader.Read())
-                    profesionalesEncuestados.Add((object)this.getObj_Profesional(myReader));
+                    profesionalesEncuestados.Add(this.getObj_Profesional(myReader));
                 myReader.Close();
                 this.DisConnect();
                 if (profesionalesEncuestados.Count > 0)
                     return profesionalesEncuestados;
             }
-            return (System.Collections.ArrayList)null;
+            return null;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
-            return (System.Collections.ArrayList)null;
+            return null;
         }
     }
 
-    public System.Collections.ArrayList getAll_Profesionales(string arrayItems)
+    public ArrayList getAll_Profesionales(string arrayItems)
     {
         try
         {
             if (!this.Connect())
-                return (System.Collections.ArrayList)null;
+                return null;
             string cmdText = "SELECT * FROM Profesional as p Where 1=1";
-            System.Collections.ArrayList pkValues = new System.Collections.ArrayList();
+            ArrayList pkValues = new ArrayList();
             if (arrayItems.Trim() != "")
             {
-                string cmdText1 = cmdText + " And (1=2 ";
-                char[] chArray = new char[1] { ';' };
-                foreach (string str in arrayItems.Split(chArray))
+                cmdText += " And (1=2 ";
+                foreach (string sItem in arrayItems.Split(';'))
                 {
-                    if (str != "")
+                    if (sItem != "")
                     {
-                        cmdText1 = cmdText1 + " Or PK_Profesional=@pk" + pkValues.Count.ToString();
-                        pkValues.Add((object)str);
+                        cmdText += " Or PK_Profesional=@pk" + pkValues.Count.ToString();
+                        pkValues.Add(sItem);
                     }
                 }
-                cmdText = cmdText1 + ")";
+                cmdText += ")";
             }
-            string str1 = cmdText + " Order by p.Nombre";
-            System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(str1, this.m_sqlConn);
+            cmdText += " Order by p.Nombre";
+            SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
             for (int i = 0; i < pkValues.Count; i++)
                 sqlCommand.Parameters.AddWithValue("@pk" + i.ToString(), pkValues[i]);
-            System.Data.SqlClient.SqlDataReader myReader = sqlCommand.ExecuteReader();
-            System.Collections.ArrayList allProfesionales = new System.Collections.ArrayList();
+            SqlDataReader myReader = sqlCommand.ExecuteReader();
+            ArrayList allProfesionales = new ArrayList();
             while (myReader.Read())
-                allProfesionales.Add((object)this.getObj_Profesional(myReader));
+                allProfesionales.Add(this.getObj_Profesional(myReader));
             myReader.Close();
             this.DisConnect();
-            return allProfesionales.Count > 0 ? allProfesionales : (System.Collections.ArrayList)null;
+            return allProfesionales.Count > 0 ? allProfesionales : null;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             this.DisConnect();
-            return (System.Collections.ArrayList)null;
+            return null;
         }
     }
 }
