@@ -22,10 +22,10 @@ public partial class CInterface
         {
             sRetorn = "";
             
-           string pathPl32ppt=  ruta + m_sPathbeveumenys_Temp;
+           string sPathTemp=  ruta + m_sPathbeveumenys_Temp;
             string file_name = "exportAcces_" + System.DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ".mdb";
-            File.Copy(pathPl32ppt + "vacio.mdb", pathPl32ppt + file_name);
-            conn = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + pathPl32ppt + file_name);
+            File.Copy(sPathTemp + "vacio.mdb", sPathTemp + file_name);
+            conn = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + sPathTemp + file_name);
             conn.Open();
 
             ConnectODBC();
@@ -1343,7 +1343,7 @@ public partial class CInterface
             //Comprimimos el archivo
             
             string sNomFichCompr = file_name.Replace ("mdb","zip");
-            Comprimir(pathPl32ppt, file_name, sNomFichCompr);
+            Comprimir(sPathTemp, file_name, sNomFichCompr);
 
             return sEstado;
         }
