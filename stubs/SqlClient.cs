@@ -2,7 +2,7 @@
 // It keeps only the members that BeveuMenys_CL calls and hands the work on to SQLite
 // (Microsoft.Data.Sqlite): the connection string's "Data Source" names the database file, its other
 // keys are ignored. Before a command runs, the SQL Server dialect that the library writes is rewritten
-// into SQLite's (shared/GAPS.md T1 to T7, and @@IDENTITY; only that).
+// into SQLite's (only that).
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
@@ -37,7 +37,7 @@ namespace System.Data.SqlClient
         public void Open()
         {
             m_conn.Open();
-            // T7: text compares as SQL Server's default collation does: case ignored for every letter, accents kept,
+            // Text compares as SQL Server's default collation does: case ignored for every letter, accents kept,
             // trailing blanks ignored, letters in their order; LIKE likewise.
             m_conn.CreateCollation("NOCASE", (a, b) => CultureInfo.InvariantCulture.CompareInfo.Compare(a.TrimEnd(' '), b.TrimEnd(' '), CompareOptions.IgnoreCase));
             m_conn.CreateFunction("like", (string sPattern, string s) => sPattern == null || s == null ? (bool?)null
@@ -171,14 +171,14 @@ namespace System.Data.SqlClient
 
         public DateTime GetDateTime(int i)
         {
-            // SQL Server reads a blank written into a datetime column as 1900-01-01 (GAPS T6).
+            // SQL Server reads a blank written into a datetime column as 1900-01-01.
             if (m_reader.GetFieldType(i) == typeof(string) && m_reader.GetString(i).Trim() == "")
                 return new DateTime(1900, 1, 1);
             return m_reader.GetDateTime(i);
         }
     }
 
-    /// <summary>What is SQL Server's own in the library's SQL, rewritten into SQLite's (GAPS T1 to T7, and @@IDENTITY).</summary>
+    /// <summary>What is SQL Server's own in the library's SQL, rewritten into SQLite's.</summary>
     internal static class SqlServerDialect
     {
         private const string IsoDate = "yyyy-MM-dd HH:mm:ss";
@@ -186,24 +186,24 @@ namespace System.Data.SqlClient
 
         public static string Rewrite(string sql)
         {
-            // T1: schema prefixes, in the SQL's own text only (a quoted value keeps its text)
+            // Schema prefixes, in the SQL's own text only (a quoted value keeps its text)
             sql = Regex.Replace(sql, @"'[^']*'|\b(dbo|beveumenys)\.", m => m.Value[0] == '\'' ? m.Value : "", RegexOptions.IgnoreCase);
-            // T2: SELECT TOP n ... -> SELECT ... LIMIT n
+            // SELECT TOP n ... -> SELECT ... LIMIT n
             Match top = Regex.Match(sql, @"^\s*SELECT\s+TOP\s+(\d+)\s*", RegexOptions.IgnoreCase);
             if (top.Success)
                 sql = "SELECT " + sql.Substring(top.Length) + " LIMIT " + top.Groups[1].Value;
-            // T3: '%' + @x + '%'
+            // '%' + @x + '%' -> '%' || @x || '%'
             sql = Regex.Replace(sql, @"'%'\s*\+\s*(@\w+)\s*\+\s*'%'", "'%' || $1 || '%'");
-            // T4: bit compared with 'True' / 'False'
+            // A bit compared with 'True' / 'False'
             sql = Regex.Replace(sql, @"=\s*'True'", "=1", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"=\s*'False'", "=0", RegexOptions.IgnoreCase);
-            // T5: INNER JOIN a INNER JOIN b ON x ON y -> INNER JOIN a ON y INNER JOIN b ON x
+            // INNER JOIN a INNER JOIN b ON x ON y -> INNER JOIN a ON y INNER JOIN b ON x
             sql = Regex.Replace(sql, @"INNER JOIN (\w+) INNER JOIN (\w+) ON (\S+ = \S+) ON (\S+ = \S+)", "INNER JOIN $1 ON $4 INNER JOIN $2 ON $3", RegexOptions.IgnoreCase);
-            // T6: dates written as text in the current culture -> ISO text
+            // Dates written as text in the current culture -> ISO text
             sql = Regex.Replace(sql, @"'([^']*)'", m => "'" + (Value(m.Groups[1].Value) as string ?? m.Groups[1].Value) + "'");
             // @@IDENTITY: the last key inserted on this connection
             sql = Regex.Replace(sql, @"@@IDENTITY", "last_insert_rowid()", RegexOptions.IgnoreCase);
-            // T7: DDL
+            // DDL: identity keys; text columns compare as SQL Server's collation does
             if (Regex.IsMatch(sql, @"CREATE\s+TABLE", RegexOptions.IgnoreCase))
             {
                 sql = Regex.Replace(sql, @"int\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)\s+PRIMARY\s+KEY", "INTEGER PRIMARY KEY AUTOINCREMENT", RegexOptions.IgnoreCase);
@@ -212,7 +212,7 @@ namespace System.Data.SqlClient
             return sql;
         }
 
-        /// <summary>A parameter's value; text that is a date in the current culture becomes ISO text (T6).</summary>
+        /// <summary>A parameter's value; text that is a date in the current culture becomes ISO text.</summary>
         public static object Value(object value)
         {
             DateTime dt;

@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace BeveuMenys_CL.Tests;
 
-// J4: photo albums and their gallery.
+// Photo albums and their gallery.
 public class AlbumTests : DbTest
 {
     [Fact]

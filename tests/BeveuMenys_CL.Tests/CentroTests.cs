@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace BeveuMenys_CL.Tests;
 
-// J13: ABS; J14: CAPs; J15: CAS and their coordination preferences.
+// ABS, CAPs, and CAS with their coordination preferences.
 public class CentroTests : DbTest
 {
     public CentroTests()

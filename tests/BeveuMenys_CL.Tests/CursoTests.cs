@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace BeveuMenys_CL.Tests;
 
-// J8: courses, their dates and items, through CCurso and through CInterface's own course methods.
+// Courses, their dates and items, through CCurso and through CInterface's own course methods.
 public class CursoTests : DbTest
 {
     private static List<int> CursoIds(ArrayList list)

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace BeveuMenys_CL.Tests;
 
-// J21: the Excel export; J22: the zipped Access export, with ConnectODBC and DisConnectODBC.
+// The Excel export; the zipped Access export, with ConnectODBC and DisConnectODBC.
 public class ExportTests : DbTest
 {
     [DllImport("libc.so.6")]

@@ -1,6 +1,6 @@
 namespace BeveuMenys_CL.Tests;
 
-// J6: forum comments.
+// Forum comments.
 public class ForoTests : DbTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace BeveuMenys_CL.Tests;
 
-// J9: enrolments and attendance.
+// Enrolments and attendance.
 public class InscripcionTests : DbTest
 {
     public InscripcionTests()

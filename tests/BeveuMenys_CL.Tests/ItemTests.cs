@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace BeveuMenys_CL.Tests;
 
-// J3: library items (documents, links, photos, videos) and their topic and tag links.
+// Library items (documents, links, photos, videos) and their topic and tag links.
 public class ItemTests : DbTest
 {
     private static int AddItem(CInterface iface, string sNombre, bool bDocumento, bool bEnlace, string sAlta)

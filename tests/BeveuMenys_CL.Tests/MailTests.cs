@@ -2,7 +2,7 @@ using netDumbster.smtp;
 
 namespace BeveuMenys_CL.Tests;
 
-// J19: the order e-mail, sent by SMTP to a server on this machine.
+// The order e-mail, sent by SMTP to a server on this machine.
 public class MailTests : DbTest
 {
     private readonly CPedido m_pedido;

@@ -1,6 +1,6 @@
 namespace BeveuMenys_CL.Tests;
 
-// J7: newsletter subscribers.
+// Newsletter subscribers.
 public class NewsletterTests : DbTest
 {
     [Fact]

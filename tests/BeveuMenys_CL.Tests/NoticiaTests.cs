@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace BeveuMenys_CL.Tests;
 
-// J5: news and their pictures.
+// News and their pictures.
 public class NoticiaTests : DbTest
 {
     private static int AddNoticia(CInterface iface, string sTitular, DateTime dFecha, bool bPrivada, bool bPublica, bool bTablon)

@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace BeveuMenys_CL.Tests;
 
-// J18: orders and their lines.
+// Orders and their lines.
 public class PedidoTests : DbTest
 {
     public PedidoTests()

@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace BeveuMenys_CL.Tests;
 
-// J17: products.
+// Products.
 public class ProductoTests : DbTest
 {
     public ProductoTests()

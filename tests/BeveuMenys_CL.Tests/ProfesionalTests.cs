@@ -2,7 +2,7 @@ using MinoLor.Criptografia;
 
 namespace BeveuMenys_CL.Tests;
 
-// J10: professionals, passwords, professions and roles; J11: their accesses.
+// Professionals, their passwords, professions, roles and accesses.
 public class ProfesionalTests : DbTest
 {
     public ProfesionalTests()

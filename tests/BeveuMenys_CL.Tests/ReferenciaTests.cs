@@ -1,6 +1,6 @@
 namespace BeveuMenys_CL.Tests;
 
-// J16: reference lists (regions, comarcas, municipalities, SAPs, ámbitos, product and order types).
+// Reference lists (regions, comarcas, municipalities, SAPs, ámbitos, product and order types).
 public class ReferenciaTests : DbTest
 {
     [Fact]

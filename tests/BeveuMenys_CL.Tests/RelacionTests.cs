@@ -1,6 +1,6 @@
 namespace BeveuMenys_CL.Tests;
 
-// J12: relations between professionals and ABS, CAP and CAS.
+// Relations between professionals and ABS, CAP and CAS.
 public class RelacionTests : DbTest
 {
     public RelacionTests()

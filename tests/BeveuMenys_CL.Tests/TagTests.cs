@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace BeveuMenys_CL.Tests;
 
-// J2: tags and their links to items.
+// Tags and their links to items.
 public class TagTests : DbTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace BeveuMenys_CL.Tests;
 
-// J1: topics and their links to items.
+// Topics and their links to items.
 public class TemaTests : DbTest
 {
     [Fact]

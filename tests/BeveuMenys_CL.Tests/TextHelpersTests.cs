@@ -1,6 +1,6 @@
 namespace BeveuMenys_CL.Tests;
 
-// J23: text and date helpers.
+// Text and date helpers.
 public class TextHelpersTests
 {
     [Fact]

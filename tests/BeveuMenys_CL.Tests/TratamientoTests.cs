@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace BeveuMenys_CL.Tests;
 
-// J20: patient treatments, their visits and the drugs of each visit.
+// Patient treatments, their visits and the drugs of each visit.
 public class TratamientoTests : DbTest
 {
     public TratamientoTests()
