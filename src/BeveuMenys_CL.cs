@@ -660,6 +660,7 @@ public class CPedido
 		}
 		catch(Exception ee)
 		{			
+			iface.DisConnect();
 			return -1;
 		}
 	}
@@ -674,11 +675,13 @@ public class CPedido
 				SqlCommand cmd = new SqlCommand( sSQL, iface.m_sqlConn );
 				cmd.ExecuteNonQuery();
 				iface.DisConnect();				
+				return 0;
 			}
 			return -1;
 		}
 		catch(Exception ee)
 		{			
+			iface.DisConnect();
 			return -1;
 		}
 	}
@@ -693,11 +696,13 @@ public class CPedido
 				SqlCommand cmd = new SqlCommand( sSQL, iface.m_sqlConn );
 				cmd.ExecuteNonQuery();
 				iface.DisConnect();				
+				return 0;
 			}
 			return -1;
 		}
 		catch(Exception ee)
 		{			
+			iface.DisConnect();
 			return -1;
 		}
 	}
@@ -828,7 +833,7 @@ public class CPedido
 			{
 				if (p.m_sEmail.Trim().Contains(";"))
 				{						
-					String[] lista = p.m_sEmail.Trim().Split(';');
+					String[] lista = p.m_sEmail.Trim().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 					int Co = 1;		
 					foreach (String email in lista) 
 					{							

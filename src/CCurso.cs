@@ -440,6 +440,7 @@ public class CCurso
 		}
 		catch (Exception e)
 		{
+			iface.DisConnect();
 			return -1;
 		}
 	}

@@ -67,7 +67,7 @@ public class CTratamiento
                 
                 string sqlcmd = "Update Tratamiento set " + values + " Where PK_Tratamiento=" + this.m_nPK_Tratamiento.ToString();
                 SqlCommand command = new SqlCommand(sqlcmd, iface.m_sqlConn);
-                command.Parameters.AddWithValue("@Codigo_Paciente", m_sCodigo_Paciente.Replace("'","´").Trim());
+                command.Parameters.AddWithValue("@Codigo_Paciente", m_sCodigo_Paciente.Trim());
                 if (m_sSexo != "")
                     command.Parameters.AddWithValue("@Sexo", m_sSexo.Trim());
                 if (m_dtDiaD != DateTime.MinValue)
@@ -141,7 +141,7 @@ public class CTratamiento
         }
         catch (Exception ex)
         {
-         
+            iface.DisConnect();
             return -1;
         }
     }
@@ -191,6 +191,7 @@ public class CTratamiento
         }
         catch (Exception ex)
         {
+            iface.DisConnect();
             return -1;
         }
     }

@@ -108,7 +108,7 @@ public class CVisita_Tratamiento
         }
         catch (Exception ex)
         {
-
+            iface.DisConnect();
             return -1;
         }
     }
@@ -177,12 +177,14 @@ public class CVisita_Tratamiento
                 command.ExecuteNonQuery();
                      
                 iface.DisConnect();                
+                return 0;
             }
 
             return -1;
         }
         catch (Exception ex)
         {
+            iface.DisConnect();
             return -1;
         }
     }

@@ -1,6 +1,8 @@
 using System.Collections;
+using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
+using System.Reflection;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -90,6 +92,13 @@ public abstract class DbTest
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try { action(); }
         finally { CultureInfo.CurrentCulture = previous; }
+    }
+
+    /// <summary>Whether the connection that a CInterface, or the CInterface an entity keeps in its iface, opened is still open.</summary>
+    protected static bool LeftOpen(object owner)
+    {
+        CInterface iface = owner as CInterface ?? (CInterface)owner.GetType().GetField("iface", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        return iface.m_sqlConn != null && iface.m_sqlConn.State == ConnectionState.Open;
     }
 
     /// <summary>The ids of a list the library returns, in its order; none for null.</summary>

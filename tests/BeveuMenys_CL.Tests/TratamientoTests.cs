@@ -43,11 +43,13 @@ public class TratamientoTests : DbTest
         Assert.Equal(new DateTime(2026, 3, 1), trata.m_dtDiaD);
         Assert.False(trata.m_bBaja);
         trata.m_nCigarros_dia = 5;
+        trata.m_sCodigo_Paciente = "P'001";
         trata.m_bFin = true;
         trata.m_nTipo_Tratamiento = 2;
         Assert.True(trata.Save());
         trata = iface.get_Tratamiento(nTrata);
         Assert.Equal(5, trata.m_nCigarros_dia);
+        Assert.Equal("P'001", trata.m_sCodigo_Paciente);
         Assert.True(trata.m_bFin);
         Assert.Equal(2, trata.m_nTipo_Tratamiento);
 
@@ -125,6 +127,11 @@ public class TratamientoTests : DbTest
         Assert.Equal(new List<int> { nControl1, nControl2 }, ids(trata.getAll_Visitas(tipoVisita.Control)));
         Assert.Equal(new List<int> { nSeg2, nSeg1 }, ids(trata.getAll_Visitas(tipoVisita.Seguimiento)));
         Assert.Equal(2, trata.get_VisitaTratamiento(nSeg1).m_nTipo);
+        // a visit without a date isn't added, and its connection is closed
+        Assert.Equal(-1, trata.add_VisitaControl(3, null, false, false));
+        Assert.False(LeftOpen(trata));
+        Assert.Equal(-1, trata.add_VisitaSeguimiento(null));
+        Assert.False(LeftOpen(trata));
 
         Assert.True(trata.exist_Estado(1, false, true));
         Assert.False(trata.exist_Estado(1, true, false));
@@ -170,7 +177,7 @@ public class TratamientoTests : DbTest
         Assert.True(farmaco.Save());
         Assert.Equal(new[] { "Xiclets:1", "Xiclets:3" }, visita.getAll_Farmacos().Cast<CFarmaco_VisitaTratamiento>().Select(f => f.m_sNombre_Producto + ":" + f.m_nCantidad));
 
-        visita.remove_Farmaco(nF1);
+        Assert.Equal(0, visita.remove_Farmaco(nF1));
         Assert.Equal(new[] { nF2 }, visita.getAll_Farmacos().Cast<CFarmaco_VisitaTratamiento>().Select(f => f.m_nPK_Farmaco_VisitaTratamiento));
 
         // another treatment's removal of this visit leaves it with its drugs
