@@ -404,6 +404,7 @@ using Microsoft.Office.Interop.Excel;
             }
             catch (Exception e)
             {
+                DisConnect();
                 return -1;
             }
         }

@@ -23,7 +23,7 @@ public partial class CInterface
             sRetorn = "";
             
            string sPathTemp=  ruta + m_sPathbeveumenys_Temp;
-            string file_name = "exportAcces_" + System.DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ".mdb";
+            string file_name = "exportAcces_" + System.DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + "_" + Guid.NewGuid().ToString("N") + ".mdb";
             File.Copy(sPathTemp + "vacio.mdb", sPathTemp + file_name);
             conn = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + sPathTemp + file_name);
             conn.Open();
@@ -1336,6 +1336,7 @@ public partial class CInterface
                 }
             }
             string sEstado  = conn.State.ToString();
+            conn.Close();
             DisConnectODBC();
 
 
@@ -1349,6 +1350,8 @@ public partial class CInterface
         }
         catch (Exception ex)
         {
+            if (conn != null) conn.Close();
+            DisConnectODBC();
             return ex.Message ; 
         }
     }

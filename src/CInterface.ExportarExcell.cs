@@ -23,7 +23,7 @@ public partial class CInterface
             try
             {
                 //creo un nuevo excell a partir del que hay es una copia
-                string fic_excell = ruta + m_sPathbeveumenys_Temp + "export_Excel_" + DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ".xls";
+                string fic_excell = ruta + m_sPathbeveumenys_Temp + "export_Excel_" + DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + "_" + Guid.NewGuid().ToString("N") + ".xls";
                 if (tipo == CInterface.Exportacion.Profesional2)
                 {
                     File.Copy(ruta + m_sPathbeveumenys_Temp + "EnBlanco2.xls", fic_excell);

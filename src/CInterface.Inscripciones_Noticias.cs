@@ -88,9 +88,10 @@ public partial class CInterface
                 if (Connect())
                 {
                     string sSql = "Insert into Inscripcion (asistencia, Fecha, FK_Profesional, FK_Curso) " +
-                                                    "Values(1,'" + DateTime.Now.ToString() + "', " + nProfesionalId.ToString() + ", " + m_nPK_Curso.ToString() + ")";
+                                                    "Values(1, @Fecha, " + nProfesionalId.ToString() + ", " + m_nPK_Curso.ToString() + ")";
 
                     SqlCommand myCommand = new SqlCommand(sSql, this.m_sqlConn);
+                    myCommand.Parameters.AddWithValue("@Fecha", DateTime.Now);
                     myCommand.ExecuteNonQuery();
 
                     DisConnect();
@@ -122,9 +123,10 @@ public partial class CInterface
                 if (Connect())
                 {
                     string sSql = "Insert into Inscripcion (asistencia, Fecha, FK_Profesional, FK_Curso) " +
-                                                    "Values(1,'" + DateTime.Now.ToString() + "', " + nProfesionalId.ToString() + ", " + m_nPK_Curso.ToString() + ")";
+                                                    "Values(1, @Fecha, " + nProfesionalId.ToString() + ", " + m_nPK_Curso.ToString() + ")";
 
                     SqlCommand myCommand = new SqlCommand(sSql, this.m_sqlConn);
+                    myCommand.Parameters.AddWithValue("@Fecha", DateTime.Now);
                     myCommand.ExecuteNonQuery();
 
 
@@ -168,6 +170,7 @@ public partial class CInterface
         }
         catch (Exception ex)
         {
+            DisConnect();
             return -1;
         }
 

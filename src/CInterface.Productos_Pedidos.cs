@@ -1073,6 +1073,7 @@ public partial class CInterface
 		catch (Exception e)
 		{
 			//Ha ocorregut un error i retornar id negatiu
+			this.DisConnect();
 			return -1;
 		}
 	}

@@ -173,6 +173,7 @@ public partial class CInterface
 		}
 		catch (Exception e)
 		{
+			this.DisConnect();
 			return -1;
 		}
 	}
@@ -503,6 +504,7 @@ public partial class CInterface
 		}
 		catch (Exception e)
 		{
+			this.DisConnect();
 			return -1;
 		}
 	}
@@ -809,10 +811,11 @@ public partial class CInterface
             if (titular.Trim() == "") titular = " ";
 			if (this.Connect())
 			{
-				String cadena = "Insert into ComentarioForo (Activo, FechaComentario, FK_Profesional, FK_Tema, TitularComentario, Comentario, NumComentarios, FechaUltimoComentario, PadreId) Values(1, '" + System.DateTime.Now.ToString() + "', " + nProfesionalId.ToString() + ", " + nTemaId.ToString() + ", @titular, @comentario, 0, '" + System.DateTime.Now + "', " + nPadreId + ")";
+				String cadena = "Insert into ComentarioForo (Activo, FechaComentario, FK_Profesional, FK_Tema, TitularComentario, Comentario, NumComentarios, FechaUltimoComentario, PadreId) Values(1, @Fecha, " + nProfesionalId.ToString() + ", " + nTemaId.ToString() + ", @titular, @comentario, 0, @Fecha, " + nPadreId + ")";
 		        
 				SqlCommand myCommand = new SqlCommand(cadena, m_sqlConn);
 				myCommand.Parameters.AddWithValue("@titular", titular);
+				myCommand.Parameters.AddWithValue("@Fecha", System.DateTime.Now);
 				myCommand.Parameters.AddWithValue("@comentario", Comentario.Trim().Replace("'", "´"));
 		        myCommand.ExecuteNonQuery();
 		        
@@ -847,6 +850,7 @@ public partial class CInterface
 		}
 		catch (Exception e)
 		{
+			this.DisConnect();
 			return -1;
 		}
 	}

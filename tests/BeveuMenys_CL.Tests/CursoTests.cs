@@ -28,6 +28,8 @@ public class CursoTests : DbTest
         CInterface iface = new CInterface();
         int nCurso = iface.add_Curso("Prevenció");
         Assert.True(nCurso > 0);
+        Assert.Equal(-1, iface.add_Curso(null));
+        Assert.False(LeftOpen(iface));
         CCurso curso = iface.get_Curso(nCurso, "");
         curso.m_sContenido = "Consum d'alcohol";
         curso.m_sLugar = "Girona";

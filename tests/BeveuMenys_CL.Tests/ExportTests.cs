@@ -1,5 +1,8 @@
 using System.Collections;
+using System.Data;
+using System.Data.OleDb;
 using System.IO.Compression;
+using System.Reflection;
 using System.Runtime.InteropServices;
 
 namespace BeveuMenys_CL.Tests;
@@ -68,6 +71,7 @@ public class ExportTests : DbTest
     {
         string sRuta = NewRuta();
         Assert.Equal("Open", m_iface.ExportarAcces(lst, tipo, sRuta));
+        Assert.Equal(ConnectionState.Closed, ((OleDbConnection)typeof(CInterface).GetField("conn", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_iface)).State);
         string sMdb = Directory.GetFiles(sRuta + "_Adm/Temp", "exportAcces_*.mdb").Single();
         using (ZipArchive zip = ZipFile.OpenRead(sMdb.Replace("mdb", "zip")))
             Assert.Equal(new FileInfo(sMdb).Length, zip.Entries.Single(e => e.FullName.EndsWith(Path.GetFileName(sMdb))).Length);
@@ -91,6 +95,10 @@ public class ExportTests : DbTest
         Assert.Equal("anna@cap.cat", anna[Array.IndexOf(rows[0], "EMAIL PERSONAL")]);
         Assert.Equal(new[] { "Pere", "Bosch" }, rows[2].Take(2));
         Assert.Equal("-", rows[2][Array.IndexOf(rows[0], "DIAS ÚLTIM ACCÉS")]);
+
+        // two exports one after the other into the same folder each get a file of their own
+        string sRuta = NewRuta();
+        Assert.NotEqual(m_iface.ExportarExcell(m_iface.getAll_Profesionales(""), CInterface.Exportacion.Profesional, sRuta), m_iface.ExportarExcell(m_iface.getAll_Profesionales(""), CInterface.Exportacion.Profesional, sRuta));
     }
 
     [Fact]
@@ -168,6 +176,11 @@ public class ExportTests : DbTest
 
         sMdb = Access(m_iface.getAll_Inscritos(m_nCurso, false, false, "", ""), CInterface.Exportacion.Inscripcion);
         Assert.Equal(new List<string> { "Pere|NO", "Anna|SI" }, Column("SELECT NOM || '|' || ASSISTENCIA FROM BASEDADES", sMdb));
+
+        // a second export into the same folder right after the first
+        string sRuta = NewRuta();
+        Assert.Equal("Open", m_iface.ExportarAcces(m_iface.getAll_Cursos(m_nCurso.ToString()), CInterface.Exportacion.Curso, sRuta));
+        Assert.Equal("Open", m_iface.ExportarAcces(m_iface.getAll_Cursos(m_nCurso.ToString()), CInterface.Exportacion.Curso, sRuta));
     }
 
     [Fact]

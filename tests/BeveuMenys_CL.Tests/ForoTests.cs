@@ -32,6 +32,14 @@ public class ForoTests : DbTest
         Assert.True(iface.remove_ComentarioForo(nComentario));
         Assert.Null(iface.get_ComentarioForo(nComentario));
         Assert.Null(iface.getAll_ComentariosForo(-1, -1, -1));
+
+        // a comment without text isn't added, and its connection is closed
+        Assert.Equal(-1, iface.add_ComentarioForo("Buit", null, 1, nTema, 0));
+        Assert.False(LeftOpen(iface));
+        // the dates of a comment posted in a day-first culture
+        InDayFirstCulture(() => nComentario = iface.add_ComentarioForo("Dubte", "Quan?", 1, nTema, 0));
+        AssertToday("SELECT FechaComentario FROM ComentarioForo WHERE PK_ComentarioForo=" + nComentario);
+        AssertToday("SELECT FechaUltimoComentario FROM ComentarioForo WHERE PK_ComentarioForo=" + nComentario);
     }
 
     [Fact]

@@ -26,8 +26,10 @@ public class InscripcionTests : DbTest
         CCurso curso = iface.get_Curso(iface.add_Curso("Prevenció"), "");
         Assert.True(curso.add_Inscripcion(1));
         Assert.False(curso.add_Inscripcion(1));
-        int nInscripcion = curso.add_Inscripcion(3, true);
+        int nInscripcion = 0;
+        InDayFirstCulture(() => nInscripcion = curso.add_Inscripcion(3, true));
         Assert.True(nInscripcion > 0);
+        AssertToday("SELECT Fecha FROM Inscripcion WHERE PK_Inscripcion=" + nInscripcion);
         Assert.Equal(-1, curso.add_Inscripcion(3, true));
         Assert.True(curso.exist_Inscrito(3));
         Assert.False(curso.exist_Inscrito(2));
@@ -67,10 +69,13 @@ public class InscripcionTests : DbTest
     {
         CInterface iface = new CInterface();
         iface.m_nPK_Curso = iface.add_Curso("Curs");
-        Assert.True(iface.add_Inscripcion(1));
+        InDayFirstCulture(() => Assert.True(iface.add_Inscripcion(1)));
         Assert.False(iface.add_Inscripcion(1));
-        int nInscripcion = iface.add_Inscripcion(2, true);
+        int nInscripcion = 0;
+        InDayFirstCulture(() => nInscripcion = iface.add_Inscripcion(2, true));
         Assert.True(nInscripcion > 0);
+        AssertToday("SELECT Fecha FROM Inscripcion WHERE FK_Profesional=1");
+        AssertToday("SELECT Fecha FROM Inscripcion WHERE PK_Inscripcion=" + nInscripcion);
         Assert.True(iface.exist_Inscrito(2));
         Assert.Equal(2, iface.getAll_Inscritos().Count);
 

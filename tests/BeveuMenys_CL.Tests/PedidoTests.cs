@@ -43,6 +43,8 @@ public class PedidoTests : DbTest
         pedido.m_sReferencia = "R-001";
         int nPedido = anna.add_Pedido(pedido, 1);
         Assert.True(nPedido > 0);
+        Assert.Equal(-1, iface.add_Pedido(null, 1));
+        Assert.False(LeftOpen(iface));
 
         pedido = anna.get_Pedido(nPedido);
         Assert.Equal(1, pedido.m_nFK_Profesional);

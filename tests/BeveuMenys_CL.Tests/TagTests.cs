@@ -35,5 +35,9 @@ public class TagTests : DbTest
         Assert.Null(iface.get_Tag(nSalut));
         Assert.Empty(iface.getAll_TagsItems(item.m_nPK_Item, -1));
         Assert.Equal(2, iface.getAll_Tags().Count);
+
+        // a tag without text isn't added, and its connection is closed
+        Assert.Equal(-1, iface.add_Tag(null));
+        Assert.False(LeftOpen(iface));
     }
 }

@@ -37,6 +37,10 @@ public class TemaTests : DbTest
         Assert.Null(iface.get_Tema(nTema));
         Assert.Null(iface.getAll_TemasItems(nItem, -1, -1));
         Assert.NotNull(iface.get_Item(nItem));
+
+        // a topic without a name isn't added, and its connection is closed
+        Assert.Equal(-1, iface.add_Tema(null, 0));
+        Assert.False(LeftOpen(iface));
     }
 
     [Fact]

@@ -101,6 +101,12 @@ public abstract class DbTest
         return iface.m_sqlConn != null && iface.m_sqlConn.State == ConnectionState.Open;
     }
 
+    /// <summary>Checks that the one value a query reads is a date of today as the database reads dates, and not text of the client's culture.</summary>
+    protected static void AssertToday(string sql)
+    {
+        Assert.StartsWith(DateTime.Now.ToString("yyyy-MM-dd"), Column(sql).Single());
+    }
+
     /// <summary>The ids of a list the library returns, in its order; none for null.</summary>
     protected static List<int> Ids<T>(ArrayList list, Func<T, int> id)
     {
