@@ -374,11 +374,11 @@ public class CCurso
             {
                 if (iface.Connect())
                 {
-                    string sConsulta = "Insert into Inscripcion (asistencia, Fecha, FK_Profesional, FK_Curso) Values(1,'" +
-                        DateTime.Now.ToString() + "', " + nProfesionalId.ToString() + ", " + this.m_nPK_Curso.ToString() + ")";
+                    string sConsulta = "Insert into Inscripcion (asistencia, Fecha, FK_Profesional, FK_Curso) Values(1, @Fecha, " +
+                        nProfesionalId.ToString() + ", " + this.m_nPK_Curso.ToString() + ")";
                     
                     SqlCommand add_inscrip = new SqlCommand(sConsulta, iface.m_sqlConn);
-                    
+                    add_inscrip.Parameters.AddWithValue("@Fecha", DateTime.Now);
                     add_inscrip.ExecuteNonQuery();
                     
                     iface.DisConnect();

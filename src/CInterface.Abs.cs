@@ -450,6 +450,7 @@ public partial class CInterface
         }
         catch (Exception ex)
         {
+            DisConnect();
             return -1;
         }
     }

@@ -191,9 +191,10 @@ public partial class CInterface
         {
             if (!this.Connect())
                 return -1;
-            string cmdText = "Insert into Cas (Fecha,Nombre_Cas) Values('" + DateTime.Now.ToString() + "',@Nombre)";
+            string cmdText = "Insert into Cas (Fecha,Nombre_Cas) Values(@Fecha,@Nombre)";
             SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
             sqlCommand.Parameters.AddWithValue("@Nombre", Nombre.Trim().Replace("'", "´"));
+            sqlCommand.Parameters.AddWithValue("@Fecha", DateTime.Now);
             sqlCommand.ExecuteNonQuery();
             sqlCommand.Parameters.Clear();
             sqlCommand.CommandText = "select cast(@@IDENTITY as int)";
@@ -217,6 +218,7 @@ public partial class CInterface
         }
         catch (Exception ex)
         {
+            this.DisConnect();
             return -1;
         }
     }
@@ -335,11 +337,12 @@ public partial class CInterface
         {
             if (!this.Connect())
                 return -1;
-            string cmdText = "Insert into NewsletterUsr (Nombre, Alta ) Values(@Nombre, '" + DateTime.Now.ToString() + "')";
+            string cmdText = "Insert into NewsletterUsr (Nombre, Alta ) Values(@Nombre, @Alta)";
             SqlTransaction transaction = this.m_sqlConn.BeginTransaction();
             SqlCommand sqlCommand = new SqlCommand(cmdText, this.m_sqlConn);
             sqlCommand.Transaction = transaction;
             sqlCommand.Parameters.AddWithValue("@Nombre", nombre.ToString().Replace("'", "´"));
+            sqlCommand.Parameters.AddWithValue("@Alta", DateTime.Now);
             try
             {
                 sqlCommand.ExecuteNonQuery();
@@ -425,6 +428,8 @@ public partial class CInterface
             {
                 if (!sqlDataReader.IsDBNull(sqlDataReader.GetOrdinal("Email")))
                     sEmail = sqlDataReader.GetString(sqlDataReader.GetOrdinal("Email"));
+                else
+                    continue;
                 sMails = nMails != 0 ? sMails + ";" + sEmail : sMails + sEmail;
                 ++nMails;
             }

@@ -60,7 +60,7 @@ public partial class CInterface
         {
             if (Connect())
             {
-                string cls_Tabla = "SELECT * FROM PrefsCoordCas";
+                string cls_Tabla = "SELECT * FROM PrefsCoordCas Order by PK_PrefsCoord";
                 SqlCommand mySelect = new SqlCommand(cls_Tabla, this.m_sqlConn);
                 SqlDataReader myReader = mySelect.ExecuteReader();
                 ArrayList m_listaPrefs_Coordinacio = new ArrayList();
@@ -687,7 +687,7 @@ public partial class CInterface
                     DisConnect();
                     return true;
                 }
-
+                DisConnect();
             }
             return false;
         }
@@ -705,7 +705,7 @@ public partial class CInterface
             if (Connect())
             {
                 string sCAMPOS = "Nombre, Alta";
-                string sVALORES = "@Nombre, '" + System.DateTime.Now.ToString() + "'";
+                string sVALORES = "@Nombre, @Alta";
                 if (item.m_nFK_Noticia > 0)
                 {
                     sCAMPOS += ", FK_Noticia";
@@ -765,8 +765,9 @@ public partial class CInterface
                 SqlTransaction m_myTransaction = m_sqlConn.BeginTransaction();
                 SqlCommand mySelect = new SqlCommand(cls_Tabla, this.m_sqlConn);
                 mySelect.Parameters.AddWithValue("@Nombre", item.m_sNombre.ToString().Replace("'", "´"));
+                mySelect.Parameters.AddWithValue("@Alta", System.DateTime.Now);
                 if (item.m_sUrl.Trim() != "")
-                    mySelect.Parameters.AddWithValue("@Url", item.m_sUrl.ToString().Replace("'", "´"));
+                    mySelect.Parameters.AddWithValue("@Url", item.m_sUrl.ToString());
                 if (item.m_sDescripcion.Trim() != "")
                     mySelect.Parameters.AddWithValue("@Descripcion", item.m_sDescripcion.Trim().Replace("'", "´"));
                 mySelect.Transaction = m_myTransaction;
@@ -826,7 +827,7 @@ public partial class CInterface
             if (Connect())
             {
                 string sCAMPOS = "Nombre, Alta";
-                string sVALORES = "@Nombre, '" + System.DateTime.Now.ToString() + "'";
+                string sVALORES = "@Nombre, @Alta";
 
                 sCAMPOS += ", Foto";
                 sVALORES += ", 0";
@@ -847,6 +848,7 @@ public partial class CInterface
                 SqlTransaction m_myTransaction = m_sqlConn.BeginTransaction();
                 SqlCommand mySelect = new SqlCommand(cls_Tabla, this.m_sqlConn);
                 mySelect.Parameters.AddWithValue("@Nombre", Nombre.ToString().Replace("'", "´"));
+                mySelect.Parameters.AddWithValue("@Alta", System.DateTime.Now);
                 mySelect.Transaction = m_myTransaction;
                 try
                 {

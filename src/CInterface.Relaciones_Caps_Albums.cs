@@ -213,6 +213,7 @@ public partial class CInterface
         }
         catch (Exception ex)
         {
+            DisConnect();
             return false;
         }
     }
@@ -623,6 +624,7 @@ public partial class CInterface
         }
         catch (Exception ex)
         {
+            DisConnect();
             return -1;
         }
     }
@@ -1008,6 +1010,7 @@ public partial class CInterface
         }
         catch (Exception ex)
         {
+            DisConnect();
             return -1;
         }
     }

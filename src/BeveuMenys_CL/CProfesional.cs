@@ -424,9 +424,10 @@ namespace BeveuMenys_CL
                 if (iface.Connect())
                 {
                     string campos = "FK_Profesional, Fecha, Ip, Navegador";
-                    string values = m_nPK_Profesional.ToString() + ", '" + DateTime.Now.ToString() + "', @Ip , @Navegador";
+                    string values = m_nPK_Profesional.ToString() + ", @Fecha, @Ip , @Navegador";
                     string sql = "Insert into Acceso_Profesional (" + campos + " ) " + "Values(" + values + ")";
                     SqlCommand oCmd = new SqlCommand(sql, iface.m_sqlConn);
+                    oCmd.Parameters.AddWithValue("@Fecha", DateTime.Now);
                     oCmd.Parameters.AddWithValue("@Ip", acceso.m_sIp.ToString());
                     oCmd.Parameters.AddWithValue("@Navegador", acceso.m_sNavegador.ToString());
                     oCmd.ExecuteNonQuery();

@@ -24,6 +24,8 @@ public class CentroTests : DbTest
         CInterface iface = new CInterface();
         int nAbs = NewAbs(iface, "Girona 1");
         Assert.True(nAbs > 0);
+        Assert.Equal(-1, iface.add_Abs(null));
+        Assert.False(LeftOpen(iface));
         CAbs abs = iface.get_Abs(nAbs, "");
         Assert.Equal("SAP Girona", abs.m_CSap.m_sNombre_Sap);
         Assert.Equal("Gironès", abs.m_CComarca.m_sNombre_Comarca);
@@ -142,6 +144,8 @@ public class CentroTests : DbTest
         Assert.True(iface.remove_Cap(nGuell));
         Assert.Null(iface.get_Cap(nGuell, ""));
         InDayFirstCulture(() => Assert.Equal(DateTime.Now.Date, iface.get_Cap(NewCap(iface, "CAP Olot"), "").m_dtAlta_Cap.Date));
+        Assert.Equal(-1, iface.add_Cap(null));
+        Assert.False(LeftOpen(iface));
     }
 
     [Fact]
@@ -176,6 +180,11 @@ public class CentroTests : DbTest
 
         Assert.True(iface.remove_Cas(nFigueres));
         Assert.Null(iface.get_Cas(nFigueres, ""));
+        int nOlot = 0;
+        InDayFirstCulture(() => nOlot = iface.add_Cas("CAS Olot"));
+        AssertToday("SELECT Fecha FROM Cas WHERE PK_Cas=" + nOlot);
+        Assert.Equal(-1, iface.add_Cas(null));
+        Assert.False(LeftOpen(iface));
     }
 
     [Fact]

@@ -24,7 +24,8 @@ public class InscripcionTests : DbTest
     {
         CInterface iface = new CInterface();
         CCurso curso = iface.get_Curso(iface.add_Curso("Prevenció"), "");
-        Assert.True(curso.add_Inscripcion(1));
+        InDayFirstCulture(() => Assert.True(curso.add_Inscripcion(1)));
+        AssertToday("SELECT Fecha FROM Inscripcion WHERE FK_Profesional=1");
         Assert.False(curso.add_Inscripcion(1));
         int nInscripcion = 0;
         InDayFirstCulture(() => nInscripcion = curso.add_Inscripcion(3, true));

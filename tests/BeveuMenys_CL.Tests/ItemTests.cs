@@ -25,8 +25,10 @@ public class ItemTests : DbTest
         item.m_sNombre = "Guia de l'alcohol";
         item.m_sUrl = "docs/guia.pdf";
         item.m_bDocumento = true;
-        int nItem = iface.add_Item(item);
+        int nItem = 0;
+        InDayFirstCulture(() => nItem = iface.add_Item(item));
         Assert.True(nItem > 0);
+        AssertToday("SELECT Alta FROM Item WHERE PK_Item=" + nItem);
 
         item = iface.get_Item(nItem);
         Assert.Equal("Guia de l´alcohol", item.m_sNombre);
@@ -94,8 +96,10 @@ public class ItemTests : DbTest
     {
         CInterface iface = new CInterface();
         int nFirst = AddItem(iface, "Guia", true, false, "2026-01-01 10:00:00");
-        int nBiblio = iface.add_ItemBiblioteca("Memòria 2025");
+        int nBiblio = 0;
+        InDayFirstCulture(() => nBiblio = iface.add_ItemBiblioteca("Memòria 2025"));
         Assert.Equal(nFirst + 1, nBiblio);
+        AssertToday("SELECT Alta FROM Item WHERE PK_Item=" + nBiblio);
         Assert.True(iface.get_Item(nBiblio).m_bPermiso);
         Assert.Equal(new List<int> { nFirst }, Ids<CItem>(iface.getAll_ItemsBiblioteca("", "", -1), t => t.m_nPK_Item));
 
@@ -123,6 +127,7 @@ public class ItemTests : DbTest
         Assert.True(iface.baja_TemaItem(nB, nTema1, -1, -1));
         Assert.Equal(new[] { nTema2 }, iface.getAll_TemasItems(nB, -1, -1).Cast<CTema_Item>().Select(t => t.m_nFK_Tema));
         Assert.False(iface.baja_TemaItem(-1, nTema1, -1, -1));
+        Assert.False(LeftOpen(iface));
 
         Assert.True(iface.baja_Item(nA, -1, -1));
         Assert.Null(iface.get_Item(nA));

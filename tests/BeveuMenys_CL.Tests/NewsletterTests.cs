@@ -7,8 +7,10 @@ public class NewsletterTests : DbTest
     public void NewsletterUsr_AddGetSaveListAndRemove()
     {
         CInterface iface = new CInterface();
-        int nUsr = iface.add_NewsletterUsr("Marta");
+        int nUsr = 0;
+        InDayFirstCulture(() => nUsr = iface.add_NewsletterUsr("Marta"));
         Assert.True(nUsr > 0);
+        AssertToday("SELECT Alta FROM NewsletterUsr WHERE PK_NewsletterUsr=" + nUsr);
 
         CNewsletterUsr usr = iface.get_NewsletterUsr(nUsr);
         Assert.Equal("Marta", usr.m_sNombre);
@@ -43,6 +45,7 @@ public class NewsletterTests : DbTest
         int nB = iface.add_NewsletterUsr("B");
         Assert.Equal(nA + 1, nB);
         Exec("UPDATE NewsletterUsr SET Email=Nombre || '@example.org'");
+        iface.add_NewsletterUsr("C");
         Assert.Equal("A@example.org;B@example.org", iface.getAllMailsNewsletter());
 
         CNewsletterUsr usr = iface.getNewsletterUser("b@example.org");

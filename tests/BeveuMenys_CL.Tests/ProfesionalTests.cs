@@ -108,7 +108,8 @@ public class ProfesionalTests : DbTest
         acceso.m_sNavegador = "Firefox";
         prof.registrarAcceso(acceso);
         acceso.m_sIp = "10.0.0.2";
-        prof.registrarAcceso(acceso);
+        InDayFirstCulture(() => prof.registrarAcceso(acceso));
+        AssertToday("SELECT Fecha FROM Acceso_Profesional WHERE Ip='10.0.0.2'");
 
         Assert.Equal(2, prof.getNum_Accesos());
         Assert.Equal(2, iface.getNum_Accesos(2));

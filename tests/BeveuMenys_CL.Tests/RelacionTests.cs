@@ -18,6 +18,8 @@ public class RelacionTests : DbTest
         Assert.False(iface.add_Relacion(1, "profesional", nAbs, "abs"));
         Assert.False(iface.add_Relacion(nAbs, "abs", 1, "profesional"));
         Assert.True(iface.add_Relacion(2, "abs", 1, "profesional"));
+        Assert.False(iface.add_Relacion(3, null, 1, "profesional"));
+        Assert.False(LeftOpen(iface));
         Assert.True(iface.exist_Relacion(nAbs, "abs", 1, "profesional"));
         Assert.False(iface.exist_Relacion(2, "profesional", nAbs, "abs"));
 
